@@ -55,7 +55,8 @@ public class GenericBehaviourScript : MonoBehaviour
         FLOCK, 
         SWARM, 
         PATH, 
-        LFOLLOW
+        LFOLLOW,
+        STATIC
     }
     public enum SOCIALBEHAVIOUR
     {
@@ -154,9 +155,9 @@ public class GenericBehaviourScript : MonoBehaviour
     {
         // Cleaning Target
         while (Target.Remove(null));
-        // An empty list must leave WANDER before the switch, since GOTO and FLEEFROM read
-        // Target[0].
-        if (Target.Count == 0)
+        // An empty list must leave WANDER before the switch, since the states that read Target
+        // (GOTO and FLEEFROM read Target[0]) need it.
+        if (Target.Count == 0 && (State == STATE.GOTO || State == STATE.FLEEFROM || State == STATE.FLOCK || State == STATE.SWARM || State == STATE.LFOLLOW))
             State = STATE.WANDER;
 
         // State Machine

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Health regenerates while above zero and drops by hitDamage per hit. Going below zero kills a
+/// Health regenerates while above zero and drops by hitDamage per hit. Going to zero or below kills a
 /// non-player object or sets game over for the player.
 /// </summary>
 public class HealthController : MonoBehaviour
@@ -95,9 +95,9 @@ public class HealthController : MonoBehaviour
         if (health > 0.0)
         {
             health -= hitDamage;
-            // Only a hit that takes health strictly below zero kills. For example, 30 health minus
+            // A hit that takes health to zero or below kills. For example, 30 health minus
             // 50 damage gives -20.
-            if (health < 0.0)
+            if (health <= 0.0)
             {
                 // Check if player dived
                 if (gameObject.tag != "Player")
@@ -143,7 +143,7 @@ public class HealthController : MonoBehaviour
                     if(stats != null)
                     {
                         // The points awarded equal maxHealth, so tougher targets are worth more.
-                        stats.SendMessage("AddPoint", maxHealth);
+                        stats.SendMessage("AddPoint", (int)maxHealth);
                     }
                 }
                 else

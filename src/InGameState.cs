@@ -44,7 +44,6 @@ public class InGameState : MonoBehaviour {
 			noMoreQuest = false;
 			
 			FirstQuest.enabled = true;
-			IsInit = true;
 			Lose = false;
 			GameTime = 0;
 			
@@ -63,9 +62,9 @@ public class InGameState : MonoBehaviour {
 				}
 			}
 			
-			// Called while IsInit is already true, so the boat is not moved back to its spawn
-			// here.
+			// Called while IsInit is still false, so the boat is moved back to its spawn too.
 			OnRespawn();
+			IsInit = true;
 		}
 		
 		// MouseLook stays off for a short time after respawn so the initial impulse and torque are
@@ -90,6 +89,7 @@ public class InGameState : MonoBehaviour {
 			if(Stats != null)
 			{
 				Stats.SendMessage("SetTime", GameTime);
+				Stats.SendMessage("SubmitScore");
 			}
 			IsInit = false;
 			gameObject.GetComponentInChildren<CreditState>().enabled = true;

@@ -30,9 +30,6 @@ public class Intro : MonoBehaviour {
 	#region Start / Update
 	void Start() {
 		time = 0f;
-		// Start calls OnEnable directly, so the pausable lists are toggled a second time if
-		// OnEnable already ran on activation, undoing its first toggle.
-		OnEnable();
 	}
 
 	void Update() {
@@ -155,6 +152,11 @@ public class Intro : MonoBehaviour {
 					alpha = time - 25;
 					alpha /= 2;
 				}
+			}
+			if (time > 30) {
+				// After the fade to black, the intro hands on to the menu.
+				enabled = false;
+				gameObject.GetComponentInChildren<MenuState>().enabled = true;
 			}
 			// Advanced after the windows, so each window sees the time at the start of the frame;
 			// exact boundary values such as 5 or 10 match no window.
