@@ -36,6 +36,11 @@ static class Play
 		return Host.Drawn.Any(r => r.text == text);
 	}
 
+	public static Transform Child(GameObject parent, string name)
+	{
+		return parent.GetComponentsInChildren<Transform>().FirstOrDefault(t => t.name == name && t.gameObject != parent);
+	}
+
 	public static T Logic<T>() where T : Component
 	{
 		return GameObject.Find("GameLogic").GetComponent<T>();

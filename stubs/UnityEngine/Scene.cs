@@ -152,7 +152,7 @@ namespace UnityEngine
 		/// marked NonSerialized.</summary>
 		static bool Serialized(FieldInfo f)
 		{
-			if (f.IsNotSerialized)
+			if ((f.Attributes & FieldAttributes.NotSerialized) != 0)
 				return false;
 			return f.IsPublic || f.DeclaringType.Assembly == typeof(Scene).Assembly;
 		}
