@@ -252,16 +252,19 @@ public static class GameScene
 		refill.AddComponent<RechargingZone>().ThePlayerScript = gun;
 
 		// A quest chain of two steps, each with a treasure to hide, and two treasures to pick up.
-		Quest first = QuestStep("QuestStep1", new Vector3(40, 160, 40), "Find the anchor", player, game, blank);
-		Quest second = QuestStep("QuestStep2", new Vector3(-40, 150, 80), "Reach the wreck", player, game, blank);
+		// The player swims at the depth where a respawn leaves it (about 190): the scripts give it no
+		// way up or down, so what it must reach lies there.
+		Quest first = QuestStep("QuestStep1", new Vector3(0, 190, 40), "Find the anchor", player, game, blank);
+		Quest second = QuestStep("QuestStep2", new Vector3(40, 190, 40), "Reach the wreck", player, game, blank);
 		first.NextStep = second;
 		second.enabled = false;
 		game.FirstQuest = first;
-		foreach (Vector3 at in new[] { new Vector3(10, 170, -10), new Vector3(-30, 150, 70) }) {
-			GameObject treasure = Make("Treasure" + (at.x > 0 ? 1 : 2), at);
+		Vector3[] chests = { new Vector3(0, 190, 20), new Vector3(-20, 190, 10) };
+		for (int i = 1; i <= chests.Length; i++) {
+			GameObject treasure = Make("Treasure" + i, chests[i - 1]);
 			Sphere(treasure, 2, true);
 			treasure.AddComponent<TreasureScript>().RewardPoint = 100;
-			Make("Chest" + (at.x > 0 ? 1 : 2), Vector3.zero, treasure).AddComponent<MeshRenderer>();
+			Make("Chest" + i, Vector3.zero, treasure).AddComponent<MeshRenderer>();
 		}
 
 		// A door that slides open once the player reaches the trigger in front of it.
@@ -280,7 +283,7 @@ public static class GameScene
 		opener.ActivatedObjects.Add(Make("DoorLight", new Vector3(0, 4, 0), door));
 
 		// Creatures: sharks, fish of each kind, a turtle.
-		Shark("Shark", new Vector3(-60, 170, 20)).State = GenericBehaviourScript.STATE.WANDER;
+		Shark("Shark", new Vector3(-20, 190, 60)).State = GenericBehaviourScript.STATE.WANDER;
 		Shark("SleepingShark", new Vector3(-60, 130, -120)).State = GenericBehaviourScript.STATE.STATIC;
 		Creature<CoralFishScript>("CoralFish", new Vector3(-20, 175, -20), 1, GenericBehaviourScript.SOCIALBEHAVIOUR.FLOCKING, 3, 20);
 		Creature<OceanFishScript>("OceanFish", new Vector3(20, 165, 60), 2, GenericBehaviourScript.SOCIALBEHAVIOUR.FEAR, 4, 40);
