@@ -286,17 +286,21 @@ public static class GameScene
 		Creature<OceanFishScript>("OceanFish", new Vector3(20, 165, 60), 2, GenericBehaviourScript.SOCIALBEHAVIOUR.FEAR, 4, 40);
 		Clips(Creature<TurtleScript>("Turtle", new Vector3(-10, 140, 40), 2, GenericBehaviourScript.SOCIALBEHAVIOUR.IGNORE, 2, 60), "idle");
 
-		// A ringed waypoint path for creatures of the EnnemyTag layer.
+		// A ringed waypoint path for creatures of the EnnemyTag layer, and a fish that starts on it. A
+		// follower counts a waypoint reached within its x scale and steers clear of colliders, so each
+		// trigger stays inside that reach.
 		for (int i = 1; i <= 3; i++) {
 			GameObject waypoint = Make("Waypoint" + i, new Vector3(i == 1 ? 80 : 110, 170, i == 3 ? -30 : -70));
 			waypoint.tag = "Path";
 			waypoint.transform.localScale = new Vector3(2, 2, 2);
-			Sphere(waypoint, 1.5f, true);
+			Sphere(waypoint, 0.5f, true);
 			waypoint.AddComponent<WaypointScript>();
 		}
+		Creature<OceanFishScript>("PathFish", new Vector3(80, 170, -70), 2, GenericBehaviourScript.SOCIALBEHAVIOUR.FEAR, 4, 40);
 
-		// A behaviour zone that gathers the creatures of the EnnemyTag layer passing by.
-		GameObject zone = Make("BehaviourZone", new Vector3(-80, 170, -80));
+		// A behaviour zone that gathers the creatures of the EnnemyTag layer passing by, such as the fish
+		// of the spawner laid out below, inside its capture sphere.
+		GameObject zone = Make("BehaviourZone", new Vector3(-30, 165, -50));
 		BehaviourZoneScript zoneScript = zone.AddComponent<BehaviourZoneScript>();
 		zoneScript.ZoneRadius = 6;
 		zoneScript.ZoneCaptureRadius = 14;

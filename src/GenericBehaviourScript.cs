@@ -291,8 +291,7 @@ public class GenericBehaviourScript : MonoBehaviour
     public void StopInteractWith(GameObject _other)
     {
         // Remove deletes only the first copy, so a duplicate entry keeps the state alive.
-        Target.Remove(_other);
-        if (Target.Count == 0)
+        if (Target.Remove(_other) && Target.Count == 0)
         {
             State = STATE.WANDER;
         }

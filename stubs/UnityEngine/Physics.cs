@@ -112,7 +112,8 @@ namespace UnityEngine
 		public abstract Bounds bounds { get; }
 		/// <summary>Point of this collider nearest to p, and whether p is inside it.</summary>
 		internal abstract Vector3 Closest(Vector3 p, out bool inside);
-		/// <summary>The first point where a sphere of that radius moving along the ray touches it.</summary>
+		/// <summary>The first point where a sphere of that radius moving along the ray touches it; none when
+		/// it starts inside, as the engine's casts miss what they start in.</summary>
 		internal abstract bool Cast(Ray ray, float radius, out RaycastHit hit, float maxDistance);
 
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
@@ -160,7 +161,7 @@ namespace UnityEngine
 			Vector3 oc = ray.origin - Center;
 			float b = Vector3.Dot(oc, ray.direction);
 			float c = oc.sqrMagnitude - r * r;
-			if (c > 0 && b > 0)
+			if (c <= 0 || b > 0)
 				return false;
 			float disc = b * b - c;
 			if (disc < 0)
@@ -224,6 +225,8 @@ namespace UnityEngine
 				if (tNear > tFar)
 					return false;
 			}
+			if (normal == Vector3.zero)
+				return false;
 			hit = Hit(ray, tNear, normal, radius);
 			return true;
 		}
