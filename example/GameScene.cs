@@ -279,9 +279,10 @@ public static class GameScene
 		opener.ActivatedScripts.Add(slide);
 		opener.ActivatedObjects.Add(Make("DoorLight", new Vector3(0, 4, 0), door));
 
-		// Creatures: sharks, fish of each kind, a turtle.
+		// Creatures: sharks (a sleeping one ahead on the diver's left, at the diver's depth), fish of each
+		// kind, a turtle.
 		Shark("Shark", new Vector3(-60, 170, 20)).State = GenericBehaviourScript.STATE.WANDER;
-		Shark("SleepingShark", new Vector3(-60, 130, -120)).State = GenericBehaviourScript.STATE.STATIC;
+		Shark("SleepingShark", new Vector3(-30, 190, 50)).State = GenericBehaviourScript.STATE.STATIC;
 		Creature<CoralFishScript>("CoralFish", new Vector3(-20, 175, -20), 1, GenericBehaviourScript.SOCIALBEHAVIOUR.FLOCKING, 3, 20);
 		Creature<OceanFishScript>("OceanFish", new Vector3(20, 165, 60), 2, GenericBehaviourScript.SOCIALBEHAVIOUR.FEAR, 4, 40);
 		Clips(Creature<TurtleScript>("Turtle", new Vector3(-10, 140, 40), 2, GenericBehaviourScript.SOCIALBEHAVIOUR.IGNORE, 2, 60), "idle");
@@ -300,7 +301,7 @@ public static class GameScene
 
 		// A behaviour zone that gathers the creatures of the EnnemyTag layer passing by, such as the fish
 		// of the spawner laid out below, inside its capture sphere.
-		GameObject zone = Make("BehaviourZone", new Vector3(-30, 165, -50));
+		GameObject zone = Make("BehaviourZone", new Vector3(-30, 165, -47));
 		BehaviourZoneScript zoneScript = zone.AddComponent<BehaviourZoneScript>();
 		zoneScript.ZoneRadius = 6;
 		zoneScript.ZoneCaptureRadius = 14;

@@ -1,0 +1,176 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using STATE = GenericBehaviourScript.STATE;
+
+/// <summary>Creatures of the example scene: behaviour, fish kinds, sharks, behaviour zones, waypoint
+/// paths, the fish population and steering.</summary>
+public class CreatureTests
+{
+	static readonly Vector3 EmptyWater = new Vector3(-300, 160, -300);
+
+	static GenericBehaviourScript Brain(GameObject go) { return go.GetComponent<GenericBehaviourScript>(); }
+
+	/// <summary>Runs frames until done holds or the time is up; whether it held.</summary>
+	static bool Within(float seconds, Func<bool> done)
+	{
+		for (int i = 0; i < seconds / Host.FixedStep; i++) {
+			Host.Frame();
+			if (done())
+				return true;
+		}
+		return false;
+	}
+
+	static float Distance(GameObject a, Vector3 b) { return (a.transform.position - b).magnitude; }
+
+	static List<GameObject> Spawned()
+	{
+		return GameObject.FindGameObjectsWithTag("Fish").Where(g => g.name.EndsWith("Prefab")).ToList();
+	}
+
+	[Fact]
+	public void CreaturesFleeBiggerOnesChaseSmallerOnesAndWanderOnceAlone()
+	{
+		Dictionary<string, GameObject> scene = GameScene.Build();
+		GameObject shark = scene["Shark"], fish = scene["OceanFish"];
+		fish.transform.position = shark.transform.position + new Vector3(0, 0, 6);
+		Host.Run(0.1f);
+		Assert.Same(Brain(fish), fish.GetComponentInChildren<GenericAwareZoneScript>().ParentBehaviour);
+		Assert.Same(Brain(fish), fish.GetComponentInChildren<GenericPhysicTestZoneScript>().ParentBehaviour);
+		Assert.Equal(STATE.FLEEFROM, Brain(fish).State);
+		Assert.Equal(new[] { shark }, Brain(fish).Target);
+		Assert.Equal(STATE.GOTO, Brain(shark).State);
+		Assert.Equal(new[] { fish }, Brain(shark).Target);
+
+		fish.transform.position += new Vector3(0, 0, 100);
+		Host.Run(0.1f);
+		Assert.Equal(STATE.WANDER, Brain(fish).State);
+		Assert.Equal(STATE.WANDER, Brain(shark).State);
+		Assert.Empty(Brain(shark).Target);
+	}
+
+	[Fact]
+	public void FishKindsWanderFromTheirStartAndTheTurtleSwimsAtItsSpeed()
+	{
+		Dictionary<string, GameObject> scene = GameScene.Build();
+		string[] kinds = { "CoralFish", "OceanFish", "Turtle" };
+		Vector3[] starts = kinds.Select(k => scene[k].transform.position).ToArray();
+		Host.Run(1);
+		for (int i = 0; i < kinds.Length; i++) {
+			Assert.Equal(STATE.WANDER, Brain(scene[kinds[i]]).State);
+			Assert.True(Distance(scene[kinds[i]], starts[i]) > 1, kinds[i]);
+		}
+		GameObject turtle = scene["Turtle"];
+		float expected = 2 * turtle.rigidbody.velocity.magnitude / Brain(turtle).MainVelocity;
+		Assert.True(expected > 0);
+		Assert.Equal(expected, turtle.GetComponent<Animation>()["idle"].speed, 4);
+	}
+
+	[Fact]
+	public void SharksEatSmallerFishAndWakeToBiteThePlayer()
+	{
+		Dictionary<string, GameObject> scene = Play.InGame();
+		GameObject shark = scene["Shark"], sleeper = scene["SleepingShark"], player = scene["Player"];
+		Assert.Equal(new Vector3(-30, 190, 50), sleeper.transform.position);
+
+		GameObject fish = scene["CoralFish"];
+		Vector3 mouth = scene["SharkMouth"].transform.position;
+		fish.transform.position = mouth;
+		Host.Frame();
+		Assert.True(fish == null);
+		Assert.True(Distance(GameObject.Find("BloodCloudPrefab"), mouth) < 0.5f);
+		Assert.Equal("bite", shark.GetComponent<Animation>().playing);
+
+		player.transform.position = sleeper.transform.position + new Vector3(0, 0, -10);
+		Assert.True(Within(3, () => player.GetComponent<HealthController>().health < 100));
+		Assert.Equal(STATE.GOTO, Brain(sleeper).State);
+		Assert.Same(player, Brain(sleeper).Target[0]);
+		Assert.True(scene["FearMusic"].GetComponent<AudioSource>().volume > 0.5f);
+		Assert.Equal("bite", sleeper.GetComponent<Animation>().playing);
+	}
+
+	[Fact]
+	public void BehaviourZoneHoldsCreaturesGroupsThemThenFreesThem()
+	{
+		Dictionary<string, GameObject> scene = GameScene.Build();
+		GameObject zone = scene["BehaviourZone"];
+		zone.transform.position = EmptyWater;
+		zone.GetComponent<BehaviourZoneScript>().CaptureTime = 3;
+		GameObject[] sharks = { scene["Shark"], scene["SleepingShark"] };
+		sharks[0].transform.position = EmptyWater + new Vector3(3, 0, 0);
+		sharks[1].transform.position = EmptyWater - new Vector3(3, 0, 0);
+		Host.Run(1);
+		foreach (GameObject shark in sharks) {
+			Assert.Equal(STATE.IDLE, Brain(shark).State);
+			Assert.False(Brain(shark).EnablePhysicInteraction);
+			Assert.True(shark.collider.isTrigger);
+		}
+		Assert.True((sharks[0].transform.position - sharks[1].transform.position).magnitude < 5);
+
+		Assert.True(Within(10, () => sharks.All(s => Distance(s, EmptyWater) > 15)));
+		foreach (GameObject shark in sharks) {
+			Assert.Equal(STATE.WANDER, Brain(shark).State);
+			Assert.True(Brain(shark).EnablePhysicInteraction);
+		}
+	}
+
+	[Fact]
+	public void AFishOnTheWaypointRingFollowsItInNameOrder()
+	{
+		Dictionary<string, GameObject> scene = GameScene.Build();
+		GameObject[] path = { scene["Waypoint1"], scene["Waypoint2"], scene["Waypoint3"] };
+		GameObject fish = scene["PathFish"];
+		Steering steer = fish.GetComponent<Steering>();
+		Host.Run(0.1f);
+		Assert.Equal(STATE.PATH, Brain(fish).State);
+		Assert.Equal(path, steer.m_Path);
+		for (int i = 0; i < 3; i++) {
+			Transform from = path[i].transform, to = path[(i + 1) % 3].transform;
+			Assert.True(Vector3.Angle(from.forward, to.position - from.position) < 1);
+		}
+		Assert.True(Within(20, () => steer.m_PathIndex == 1));
+		Assert.Equal(STATE.PATH, Brain(fish).State);
+	}
+
+	[Fact]
+	public void TheNeighbourhoodKeepsItsFishAroundThePlayerOutOfViewAndSwitchesItsSpawner()
+	{
+		Dictionary<string, GameObject> scene = GameScene.Build();
+		Transform cam = scene["Main Camera"].transform;
+		SpawnScript spawner = scene["FishSpawner"].GetComponent<SpawnScript>();
+		HashSet<GameObject> seen = new HashSet<GameObject>();
+		for (int i = 0; i < 200; i++) {
+			Host.Frame();
+			foreach (GameObject f in Spawned().Where(f => seen.Add(f) && Distance(f, spawner.transform.position) > 0.01f)) {
+				Vector3 at = f.transform.position;
+				Assert.True(Vector3.Angle(at - cam.position, cam.forward) > 60);
+				Assert.InRange(at.y, 110, 205);
+				Assert.InRange(at.magnitude, 0, 990);
+			}
+		}
+		Assert.Equal(6, Spawned().Count);
+		Assert.True(spawner.enabled);
+		Assert.InRange(spawner.SpawnCount, 0, 1);
+
+		scene["Player"].transform.position += new Vector3(0, 0, 500);
+		Host.Frame();
+		Assert.False(spawner.enabled);
+	}
+
+	[Fact]
+	public void TheIntroSharkEaterPursuesTheFishFacingWhereItGoes()
+	{
+		Dictionary<string, GameObject> scene = GameScene.Build();
+		GameObject eater = scene["SharkEater"], fish = scene["EatedFish"];
+		Vector3 start = fish.transform.position;
+		Host.Run(1);
+		Vector3 velocity = eater.rigidbody.velocity;
+		Assert.True(velocity.magnitude > 1);
+		Assert.True(Vector3.Angle(velocity, fish.transform.position - eater.transform.position) < 20);
+		Assert.True(Vector3.Angle(velocity, eater.transform.forward) < 2);
+		Assert.True(Distance(fish, start) > 1);
+	}
+}
