@@ -455,7 +455,7 @@ public class Steering : MonoBehaviour {
 		Vector3 axisPosition = m_Path[m_PathIndex].transform.worldToLocalMatrix * position;
 		
 		// Projection on segment
-		float axisValue = Vector3.Dot(position - m_Path[m_PathIndex].transform.position, m_Path[m_PathIndex].transform.forward);
+		float axisValue = Vector3.Dot(position - m_Path[m_PathIndex].transform.position, direction.normalized);
 		
 		// If we are far aside we correct
 		axisPosition.z = 0;
@@ -467,7 +467,7 @@ public class Steering : MonoBehaviour {
 			SetForce((((m_Path[nextIndex].transform.position - position).normalized) * m_MainVelocity) - rigidbody.velocity);
 		} else if(axisPosition.magnitude > m_FollowDist) {
 			// We reseek the closest point of the axis
-			Vector3 axisSeek = m_Path[m_PathIndex].transform.position + m_Path[m_PathIndex].transform.forward * axisValue * 1.1f;
+			Vector3 axisSeek = m_Path[m_PathIndex].transform.position + direction.normalized * axisValue * 1.1f;
 			axisSeek -= position;
 			axisSeek = axisSeek.normalized * m_MainVelocity;
 			SetForce(axisSeek - rigidbody.velocity );

@@ -173,4 +173,119 @@ public class CreatureTests
 		Assert.True(Vector3.Angle(velocity, eater.transform.forward) < 2);
 		Assert.True(Distance(fish, start) > 1);
 	}
+
+	[Fact]
+	public void AtTheSameLevelTheSocialBehaviourDecides()
+	{
+		Dictionary<string, GameObject> scene = GameScene.Build();
+		GameObject fish = scene["OceanFish"], turtle = scene["Turtle"], leader = scene["Shark"], sleeper = scene["SleepingShark"];
+		turtle.transform.position = fish.transform.position + new Vector3(0, 0, 5);
+		Brain(leader).SocialBehaviour = GenericBehaviourScript.SOCIALBEHAVIOUR.LEADING;
+		leader.transform.position = sleeper.transform.position + new Vector3(0, 0, 10);
+		Host.Run(0.1f);
+		Assert.Equal(STATE.FLEEFROM, Brain(fish).State);
+		Assert.Equal(new[] { turtle }, Brain(fish).Target);
+		Assert.Equal(STATE.WANDER, Brain(turtle).State);
+		Assert.Equal(STATE.LFOLLOW, Brain(sleeper).State);
+		Assert.Equal(new[] { leader }, Brain(sleeper).Target);
+		Assert.Equal(STATE.WANDER, Brain(leader).State);
+	}
+
+	[Fact]
+	public void WoundedSharksHuntThePlayerFleeWhenWeakGiveUpFarAndFlockWithTheirKind()
+	{
+		Dictionary<string, GameObject> scene = Play.InGame();
+		GameObject shark = scene["Shark"], player = scene["Player"], fish = scene["CoralFish"];
+		shark.GetComponent<HealthController>().health = 80;
+		shark.transform.position = player.transform.position + new Vector3(0, 0, 60);
+		fish.transform.position = shark.transform.position + new Vector3(0, 0, 8);
+		Host.Run(0.1f);
+		Assert.Same(fish, Brain(shark).Target[0]);
+		player.transform.position = shark.transform.position - new Vector3(0, 0, 10);
+		Host.Frame();
+		Assert.Equal(STATE.GOTO, Brain(shark).State);
+		Assert.Same(player, Brain(shark).Target[0]);
+
+		shark.GetComponent<HealthController>().health = 20;
+		Host.Run(0.1f);
+		Assert.Equal(STATE.FLEEFROM, Brain(shark).State);
+
+		GameObject sleeper = scene["SleepingShark"];
+		sleeper.transform.position = player.transform.position + new Vector3(0, 0, 250);
+		Brain(sleeper).GoTo(player);
+		Host.Frame();
+		Assert.Equal(STATE.WANDER, Brain(sleeper).State);
+
+		GameObject weak = scene["Shark1"], other = scene["Shark2"];
+		weak.GetComponent<HealthController>().health = 40;
+		other.transform.position = weak.transform.position + new Vector3(0, 0, 50);
+		Host.Frame();
+		other.transform.position = weak.transform.position + new Vector3(0, 0, 5);
+		Host.Run(0.1f);
+		Assert.Equal(STATE.FLOCK, Brain(weak).State);
+		Assert.Equal(new[] { other }, Brain(weak).Target);
+	}
+
+	[Fact]
+	public void ZonesPullInOnlyTheirLayerAndMayDestroyWhatTheyRelease()
+	{
+		Dictionary<string, GameObject> scene = GameScene.Build();
+		GameObject zone = scene["BehaviourZone"], fish = scene["OceanFish"], turtle = scene["Turtle"];
+		zone.transform.position = EmptyWater;
+		zone.GetComponent<BehaviourZoneScript>().CaptureTime = 2;
+		zone.GetComponent<BehaviourZoneScript>().DeathIssue = true;
+		fish.transform.position = EmptyWater + new Vector3(0, 0, 12);
+		turtle.transform.position = EmptyWater - new Vector3(0, 0, 12);
+		turtle.layer = 0;
+		Host.Run(1);
+		Assert.Equal(STATE.IDLE, Brain(fish).State);
+		Assert.True(Distance(fish, EmptyWater) < 11);
+		Assert.Equal(STATE.WANDER, Brain(turtle).State);
+		Assert.True(Within(10, () => fish == null));
+		Assert.True(turtle != null);
+	}
+
+	[Fact]
+	public void AReversedWaypointLeadsBackwardsAndAnUnringedPathsEndLetsGo()
+	{
+		Dictionary<string, GameObject> scene = GameScene.Build();
+		scene["Waypoint1"].GetComponent<WaypointScript>().PathReverse = true;
+		scene["Waypoint3"].GetComponent<WaypointScript>().IsRinged = false;
+		GameObject reversed = scene["PathFish"], ender = scene["OceanFish"];
+		Vector3 last = scene["Waypoint3"].transform.position;
+		ender.transform.position = last;
+		Host.Run(0.1f);
+		Assert.Equal(STATE.PATH, Brain(ender).State);
+		Assert.Equal(2, ender.GetComponent<Steering>().m_PathIndex);
+		Assert.Equal(STATE.PATH, Brain(reversed).State);
+		float before = Distance(reversed, last);
+		Assert.True(Within(5, () => Brain(ender).State == STATE.WANDER));
+		Host.Run(2);
+		Assert.True(Distance(reversed, last) < before - 5);
+		Assert.Equal(STATE.PATH, Brain(reversed).State);
+	}
+
+	[Fact]
+	public void TheNeighbourhoodSpawnsByWeightRemovesFarUnseenFishAndThinsOutWhenSlow()
+	{
+		Dictionary<string, GameObject> scene = GameScene.Build();
+		Transform cam = scene["Main Camera"].transform;
+		cam.GetComponent<PlayerNeighboorhood>().SpawnStrengthList = new float[] { 0, 1 };
+		scene["FishSpawner"].transform.position += new Vector3(0, 0, 1000);
+		Host.Run(4);
+		List<GameObject> fish = Spawned();
+		Assert.Equal(6, fish.Count);
+		Assert.All(fish, f => Assert.Equal("OceanFishPrefab", f.name));
+
+		fish[0].transform.position = cam.position - cam.forward * 150;
+		fish[1].transform.position = cam.position + cam.forward * 150;
+		Host.Frame();
+		Assert.True(fish[0] == null);
+		Assert.True(fish[1] != null);
+
+		for (int i = 0; i < 5; i++)
+			Host.Frame(0.05f);
+		Assert.InRange(Spawned().Count, 0, 3);
+		Assert.True(Within(5, () => Spawned().Count == 6));
+	}
 }
