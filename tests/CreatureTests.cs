@@ -31,6 +31,18 @@ public class CreatureTests
 		return GameObject.FindGameObjectsWithTag("Fish").Where(g => g.name.EndsWith("Prefab")).ToList();
 	}
 
+	/// <summary>Runs that long; where each spawned fish was when it first showed.</summary>
+	static Dictionary<GameObject, Vector3> Births(float seconds)
+	{
+		Dictionary<GameObject, Vector3> born = new Dictionary<GameObject, Vector3>();
+		for (int i = 0; i < seconds / Host.FixedStep; i++) {
+			Host.Frame();
+			foreach (GameObject f in Spawned().Where(f => !born.ContainsKey(f)))
+				born[f] = f.transform.position;
+		}
+		return born;
+	}
+
 	[Fact]
 	public void CreaturesFleeBiggerOnesChaseSmallerOnesAndWanderOnceAlone()
 	{
@@ -74,7 +86,8 @@ public class CreatureTests
 	{
 		Dictionary<string, GameObject> scene = Play.InGame();
 		GameObject shark = scene["Shark"], sleeper = scene["SleepingShark"], player = scene["Player"];
-		Assert.Equal(new Vector3(-30, 190, 50), sleeper.transform.position);
+		Assert.Equal(STATE.STATIC, Brain(sleeper).State);
+		Assert.Equal(Vector3.zero, sleeper.rigidbody.velocity);
 
 		GameObject fish = scene["CoralFish"];
 		Vector3 mouth = scene["SharkMouth"].transform.position;
@@ -141,15 +154,9 @@ public class CreatureTests
 		Dictionary<string, GameObject> scene = GameScene.Build();
 		Transform cam = scene["Main Camera"].transform;
 		SpawnScript spawner = scene["FishSpawner"].GetComponent<SpawnScript>();
-		HashSet<GameObject> seen = new HashSet<GameObject>();
-		for (int i = 0; i < 200; i++) {
-			Host.Frame();
-			foreach (GameObject f in Spawned().Where(f => seen.Add(f) && Distance(f, spawner.transform.position) > 0.01f)) {
-				Vector3 at = f.transform.position;
-				Assert.True(Vector3.Angle(at - cam.position, cam.forward) > 60);
-				Assert.InRange(at.y, 110, 205);
-				Assert.InRange(at.magnitude, 0, 990);
-			}
+		foreach (Vector3 at in Births(4).Values.Where(at => (at - spawner.transform.position).magnitude > 0.01f)) {
+			Assert.True(Vector3.Angle(at - cam.position, cam.forward) > 60);
+			Assert.InRange(at.y, 110, 205);
 		}
 		Assert.Equal(6, Spawned().Count);
 		Assert.True(spawner.enabled);
@@ -172,6 +179,23 @@ public class CreatureTests
 		Assert.True(Vector3.Angle(velocity, fish.transform.position - eater.transform.position) < 20);
 		Assert.True(Vector3.Angle(velocity, eater.transform.forward) < 2);
 		Assert.True(Distance(fish, start) > 1);
+	}
+
+	[Fact]
+	public void AChildColliderTaggedAwareZoneServesAsTheAwareZone()
+	{
+		Dictionary<string, GameObject> scene = GameScene.Build();
+		GameObject turtle = scene["Turtle"], sense = new GameObject("Sense");
+		sense.transform.parent = turtle.transform;
+		sense.transform.localPosition = new Vector3(0, 0, 2);
+		sense.tag = "AwareZone";
+		sense.AddComponent<SphereCollider>().radius = 3;
+		Host.Frame();
+		Assert.True(sense.collider.isTrigger);
+		Assert.Equal(turtle.transform.position, sense.transform.position);
+		Assert.Same(Brain(turtle), Assert.Single(turtle.GetComponentsInChildren<GenericAwareZoneScript>()).ParentBehaviour);
+		Assert.Same(sense, turtle.GetComponentInChildren<GenericAwareZoneScript>().gameObject);
+		Assert.Equal(3 * Mathf.Sqrt(3), Brain(turtle).AwareZone, 4);
 	}
 
 	[Fact]
@@ -266,16 +290,18 @@ public class CreatureTests
 	}
 
 	[Fact]
-	public void TheNeighbourhoodSpawnsByWeightRemovesFarUnseenFishAndThinsOutWhenSlow()
+	public void TheNeighbourhoodSpawnsByWeightWithinTheMapRemovesFarUnseenFishAndThinsOutWhenSlow()
 	{
 		Dictionary<string, GameObject> scene = GameScene.Build();
 		Transform cam = scene["Main Camera"].transform;
 		cam.GetComponent<PlayerNeighboorhood>().SpawnStrengthList = new float[] { 0, 1 };
-		scene["FishSpawner"].transform.position += new Vector3(0, 0, 1000);
-		Host.Run(4);
+		scene["Player"].transform.position = new Vector3(985, 195, 985);
+		Dictionary<GameObject, Vector3> born = Births(4);
+		Assert.All(born.Keys, f => Assert.Equal("OceanFishPrefab", f.name));
+		Assert.All(born.Values, at => Assert.True(at.x <= 990 && at.z <= 990));
+		Assert.Contains(born.Values, at => at.x == 990 || at.z == 990);
 		List<GameObject> fish = Spawned();
 		Assert.Equal(6, fish.Count);
-		Assert.All(fish, f => Assert.Equal("OceanFishPrefab", f.name));
 
 		fish[0].transform.position = cam.position - cam.forward * 150;
 		fish[1].transform.position = cam.position + cam.forward * 150;
