@@ -282,24 +282,29 @@ public static class GameScene
 		opener.ActivatedScripts.Add(slide);
 		opener.ActivatedObjects.Add(Make("DoorLight", new Vector3(0, 4, 0), door));
 
-		// Creatures: sharks, fish of each kind, a turtle.
-		Shark("Shark", new Vector3(-20, 190, 60)).State = GenericBehaviourScript.STATE.WANDER;
-		Shark("SleepingShark", new Vector3(-60, 130, -120)).State = GenericBehaviourScript.STATE.STATIC;
+		// Creatures: sharks (a sleeping one ahead on the diver's left, at the diver's depth), fish of each
+		// kind, a turtle.
+		Shark("Shark", new Vector3(-60, 170, 20)).State = GenericBehaviourScript.STATE.WANDER;
+		Shark("SleepingShark", new Vector3(-30, 190, 50)).State = GenericBehaviourScript.STATE.STATIC;
 		Creature<CoralFishScript>("CoralFish", new Vector3(-20, 175, -20), 1, GenericBehaviourScript.SOCIALBEHAVIOUR.FLOCKING, 3, 20);
 		Creature<OceanFishScript>("OceanFish", new Vector3(20, 165, 60), 2, GenericBehaviourScript.SOCIALBEHAVIOUR.FEAR, 4, 40);
 		Clips(Creature<TurtleScript>("Turtle", new Vector3(-10, 140, 40), 2, GenericBehaviourScript.SOCIALBEHAVIOUR.IGNORE, 2, 60), "idle");
 
-		// A ringed waypoint path for creatures of the EnnemyTag layer.
+		// A ringed waypoint path for creatures of the EnnemyTag layer, and a fish that starts on it. A
+		// follower counts a waypoint reached within its x scale and steers clear of colliders, so each
+		// trigger stays inside that reach.
 		for (int i = 1; i <= 3; i++) {
 			GameObject waypoint = Make("Waypoint" + i, new Vector3(i == 1 ? 80 : 110, 170, i == 3 ? -30 : -70));
 			waypoint.tag = "Path";
 			waypoint.transform.localScale = new Vector3(2, 2, 2);
-			Sphere(waypoint, 1.5f, true);
+			Sphere(waypoint, 0.5f, true);
 			waypoint.AddComponent<WaypointScript>();
 		}
+		Creature<OceanFishScript>("PathFish", new Vector3(80, 170, -70), 2, GenericBehaviourScript.SOCIALBEHAVIOUR.FEAR, 4, 40);
 
-		// A behaviour zone that gathers the creatures of the EnnemyTag layer passing by.
-		GameObject zone = Make("BehaviourZone", new Vector3(-80, 170, -80));
+		// A behaviour zone that gathers the creatures of the EnnemyTag layer passing by, such as the fish
+		// of the spawner laid out below, inside its capture sphere.
+		GameObject zone = Make("BehaviourZone", new Vector3(-30, 165, -47));
 		BehaviourZoneScript zoneScript = zone.AddComponent<BehaviourZoneScript>();
 		zoneScript.ZoneRadius = 6;
 		zoneScript.ZoneCaptureRadius = 14;
