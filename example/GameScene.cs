@@ -117,7 +117,7 @@ public static class GameScene
 		GameObject water = Make("Watersurface", new Vector3(0, 210, 0));
 		water.AddComponent<BoxCollider>().size = new Vector3(2000, 1, 2000);
 		water.AddComponent<WaterSurfaceEffect>();
-		Make("PlayerSpawn", new Vector3(0, 195, 0));
+		Make("PlayerSpawn", new Vector3(0, 203, 0));
 		Make("BoatSpawn", new Vector3(0, 210, 20));
 
 		// Effects and the harpoon, kept aside for Resources.Load.
@@ -241,7 +241,7 @@ public static class GameScene
 		ParticleEmitter exhaust = Make("MotorExhaust", new Vector3(0, -1, -4), boat).AddComponent<ParticleEmitter>();
 		exhaust.localVelocity = new Vector3(0, 5, 0);
 		boatScript.MotorEmitter = new[] { exhaust };
-		GameObject button = Make("BoatLadder", new Vector3(0, -2, 0), boat);
+		GameObject button = Make("BoatLadder", new Vector3(0, -6, 0), boat);
 		Sphere(button, 7, true);
 		ButtonActivator ladder = button.AddComponent<ButtonActivator>();
 		ladder.skin = skin;
@@ -265,14 +265,14 @@ public static class GameScene
 		}
 
 		// A door that slides open once the player reaches the trigger in front of it.
-		GameObject door = Make("Door", new Vector3(30, 180, -50));
+		GameObject door = Make("Door", new Vector3(10, 198, -40));
 		door.AddComponent<MeshRenderer>();
 		door.AddComponent<BoxCollider>().size = new Vector3(4, 6, 1);
 		DoorScript slide = door.AddComponent<DoorScript>();
 		slide.bStarted = true;
 		slide.time = 2;
 		slide.Move = new Vector3(2, 0, 0);
-		GameObject doorTrigger = Make("DoorTrigger", new Vector3(30, 180, -44));
+		GameObject doorTrigger = Make("DoorTrigger", new Vector3(10, 198, -34));
 		Sphere(doorTrigger, 3, true);
 		TriggerActivator opener = doorTrigger.AddComponent<TriggerActivator>();
 		opener.Activator = player;
