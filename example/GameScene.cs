@@ -252,14 +252,14 @@ public static class GameScene
 		refill.AddComponent<RechargingZone>().ThePlayerScript = gun;
 
 		// A quest chain of two steps, each with a treasure to hide, and two treasures to pick up.
-		// The player swims at the depth where a respawn leaves it (about 190): the scripts give it no
+		// The player swims at the depth where a respawn leaves it (about 198): the scripts give it no
 		// way up or down, so what it must reach lies there.
-		Quest first = QuestStep("QuestStep1", new Vector3(0, 190, 40), "Find the anchor", player, game, blank);
-		Quest second = QuestStep("QuestStep2", new Vector3(40, 190, 40), "Reach the wreck", player, game, blank);
+		Quest first = QuestStep("QuestStep1", new Vector3(0, 198, 40), "Find the anchor", player, game, blank);
+		Quest second = QuestStep("QuestStep2", new Vector3(40, 198, 40), "Reach the wreck", player, game, blank);
 		first.NextStep = second;
 		second.enabled = false;
 		game.FirstQuest = first;
-		Vector3[] chests = { new Vector3(0, 190, 20), new Vector3(-20, 190, 10) };
+		Vector3[] chests = { new Vector3(0, 198, 20), new Vector3(-20, 198, 10) };
 		for (int i = 1; i <= chests.Length; i++) {
 			GameObject treasure = Make("Treasure" + i, chests[i - 1]);
 			Sphere(treasure, 2, true);
