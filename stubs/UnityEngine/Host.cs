@@ -29,7 +29,6 @@ namespace UnityEngine
 			Log.Clear();
 			recentFrames.Clear();
 			fixedTime = 0;
-			Time.time = 0;
 			Time.deltaTime = Time.smoothDeltaTime = FixedStep;
 			Input.Clear();
 			GUI.Clear();
@@ -103,7 +102,6 @@ namespace UnityEngine
 		/// frame's time holds, Update, LateUpdate, sound and animation, one OnGUI pass, the destroys.</summary>
 		public static void Frame(float seconds = FixedStep)
 		{
-			Time.time += seconds;
 			recentFrames.Add(seconds);
 			if (recentFrames.Count > 5)
 				recentFrames.RemoveAt(0);

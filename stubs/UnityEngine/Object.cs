@@ -73,7 +73,6 @@ namespace UnityEngine
 		public Transform transform { get; private set; }
 
 		public GameObject(string name) : this(name, true) { }
-		public GameObject() : this("New Game Object") { }
 		internal GameObject(string name, bool placeInScene)
 		{
 			this.name = name;

@@ -244,8 +244,6 @@ namespace UnityEngine
 	public class Collision
 	{
 		public ContactPoint[] contacts;
-		public Collider collider;
-		public GameObject gameObject { get { return collider.gameObject; } }
 	}
 
 	public struct RaycastHit
@@ -425,7 +423,7 @@ namespace UnityEngine
 		static Collision Make(Collider self, Collider other, Vector3 point, Vector3 normal)
 		{
 			ContactPoint contact = new ContactPoint { point = point, normal = normal, thisCollider = self, otherCollider = other };
-			return new Collision { contacts = new[] { contact }, collider = other };
+			return new Collision { contacts = new[] { contact } };
 		}
 
 		/// <summary>The moving bodies leave each other along the normal and lose their speed into it.</summary>

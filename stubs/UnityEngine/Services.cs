@@ -219,7 +219,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool IsPlaying(string name) { return playing == name; }
 		public bool Play(string name)
 		{
 			queued.Clear();
