@@ -41,10 +41,15 @@ public class PhysicsTests
 		Still(scene["Player"], scene["Treasure1"].transform.position);
 
 		Host.Run(1);
-
 		Assert.Equal(100, stats.Score);
 		Assert.False(scene["Treasure1"].GetComponent<TreasureScript>().enabled);
 		Assert.False(scene["Chest1"].GetComponent<MeshRenderer>().enabled);
+
+		Still(scene["Player"], scene["PlayerSpawn"].transform.position);
+		Host.Run(0.2f);
+		Still(scene["Player"], scene["Treasure1"].transform.position);
+		Host.Run(0.2f);
+		Assert.Equal(100, stats.Score);
 	}
 
 	[Fact]

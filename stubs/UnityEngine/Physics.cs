@@ -445,15 +445,15 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>A physics message goes to every behaviour of the collider's own object, enabled or
-		/// not, while that object is active and in the scene.</summary>
+		/// <summary>A physics message goes to the enabled behaviours of the collider's own object, while
+		/// that object is active and in the scene (a treasure disabled once picked up scores no more).</summary>
 		static void Notify(Collider self, string message, object arg)
 		{
 			GameObject go = self.gameObject;
 			if (self.destroyed || go == null || !go.active || !go.inScene)
 				return;
 			foreach (Component c in go.components.ToArray())
-				if (c is MonoBehaviour && !c.destroyed)
+				if (c is MonoBehaviour && !c.destroyed && ((MonoBehaviour)c).enabled)
 					Messages.Call((MonoBehaviour)c, message, arg);
 		}
 	}
