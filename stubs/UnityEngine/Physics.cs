@@ -74,7 +74,8 @@ namespace UnityEngine
 		internal void Integrate(float dt)
 		{
 			if (isKinematic) {
-				acceleration = angularAcceleration = Vector3.zero;
+				// A kinematic body is at rest for the physics: it keeps no speed for when it is freed.
+				velocity = angularVelocity = acceleration = angularAcceleration = Vector3.zero;
 				return;
 			}
 			velocity += acceleration * dt;
