@@ -285,7 +285,7 @@ public static class GameScene
 		// Creatures: sharks (a sleeping one ahead on the diver's left, at the diver's depth), fish of each
 		// kind, a turtle.
 		Shark("Shark", new Vector3(-60, 170, 20)).State = GenericBehaviourScript.STATE.WANDER;
-		Shark("SleepingShark", new Vector3(-30, 190, 50)).State = GenericBehaviourScript.STATE.STATIC;
+		Shark("SleepingShark", new Vector3(-30, 198, 50)).State = GenericBehaviourScript.STATE.STATIC;
 		Creature<CoralFishScript>("CoralFish", new Vector3(-20, 175, -20), 1, GenericBehaviourScript.SOCIALBEHAVIOUR.FLOCKING, 3, 20);
 		Creature<OceanFishScript>("OceanFish", new Vector3(20, 165, 60), 2, GenericBehaviourScript.SOCIALBEHAVIOUR.FEAR, 4, 40);
 		Clips(Creature<TurtleScript>("Turtle", new Vector3(-10, 140, 40), 2, GenericBehaviourScript.SOCIALBEHAVIOUR.IGNORE, 2, 60), "idle");
