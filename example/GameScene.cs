@@ -62,11 +62,14 @@ public static class GameScene
 		return Prefab(name, go);
 	}
 
+	/// <summary>Blank clips; the first is the default one, a swim loop that plays from the start.</summary>
 	static Animation Clips(GameObject go, params string[] clips)
 	{
 		Animation anim = go.AddComponent<Animation>();
 		foreach (string clip in clips)
 			anim[clip].length = 0.5f;
+		anim.clip = clips[0];
+		anim[clips[0]].wrapMode = WrapMode.Loop;
 		return anim;
 	}
 
@@ -166,6 +169,7 @@ public static class GameScene
 		surface.Dive = Make("DiveSound", Vector3.zero, cam).AddComponent<AudioSource>();
 		surface.Underwater = Make("UnderwaterSound", Vector3.zero, cam).AddComponent<AudioSource>();
 		surface.Underwater.clipLength = 5;
+		surface.Dive.playOnAwake = surface.Underwater.playOnAwake = false;
 		PlayerNeighboorhood neighbourhood = cam.AddComponent<PlayerNeighboorhood>();
 
 		// The game's logic.
@@ -178,6 +182,7 @@ public static class GameScene
 			track.loop = true;
 			track.volume = 0;
 		}
+		ambiant.Intro.playOnAwake = false;
 		StatsManager stats = logic.AddComponent<StatsManager>();
 		InputManaging input = logic.AddComponent<InputManaging>();
 		MenuState menu = logic.AddComponent<MenuState>();
@@ -229,6 +234,7 @@ public static class GameScene
 		boat.AddComponent<MeshRenderer>();
 		AudioSource motorSound = boat.AddComponent<AudioSource>();
 		motorSound.loop = true;
+		motorSound.playOnAwake = false;
 		BoatScript boatScript = boat.AddComponent<BoatScript>();
 		boatScript.enabled = false;
 		boatScript.skin = skin;

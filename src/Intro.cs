@@ -34,6 +34,8 @@ public class Intro : MonoBehaviour {
 
 	void Update() {
 		if (Started) {
+			AmbiantManager manager = FindObjectOfType(typeof(AmbiantManager)) as AmbiantManager;
+			manager.bMenu = true;
 			if (time > 0 && time < 5) {
 				Vector3 offset = new Vector3(53, 6, 95);
 				// Camera climbs from 6 to 46 units above the ship over the first 5 seconds, e.g.

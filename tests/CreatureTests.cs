@@ -79,6 +79,7 @@ public class CreatureTests
 		float expected = 2 * turtle.rigidbody.velocity.magnitude / Brain(turtle).MainVelocity;
 		Assert.True(expected > 0);
 		Assert.Equal(expected, turtle.GetComponent<Animation>()["idle"].speed, 4);
+		Assert.Equal("idle", turtle.GetComponent<Animation>().playing);
 	}
 
 	[Fact]

@@ -23,9 +23,12 @@ public class FlowTests
 	public void IntroShowsTitleThenCreditPausesThePlayerAndHandsOnToTheMenu()
 	{
 		Dictionary<string, GameObject> scene = GameScene.Build();
+		AmbiantManager music = Play.Logic<AmbiantManager>();
 		Host.Run(1);
 		string title = Label();
 		Assert.Equal(50, scene["GameLogic"].GetComponent<Intro>().skin.label.fontSize);
+		Assert.True(music.Intro.isPlaying);
+		Assert.InRange(music.Intro.volume, 0.4f, 0.6f);
 		Host.Run(2);
 		string credit = Label();
 		Assert.NotNull(title);
@@ -36,6 +39,8 @@ public class FlowTests
 		Assert.Null(Label());
 		Host.Run(22);
 		Assert.Contains(Host.Drawn, r => r.text == "[texture]" && r.color.a > 0.9f);
+		Assert.Equal(1, music.Intro.volume);
+		Assert.Equal(0, music.Idle.volume);
 		Host.Run(4);
 		Assert.False(Play.Logic<Intro>().enabled);
 		Assert.True(Play.Logic<MenuState>().enabled);
@@ -168,6 +173,11 @@ public class FlowTests
 	{
 		Dictionary<string, GameObject> scene = Play.InGame();
 		StatsManager stats = Play.Logic<StatsManager>();
+		AudioSource signal = scene["Player"].audio;
+		Assert.True(signal.isPlaying && signal.pitch < 1.1f);
+		Teleport(scene["Player"], scene["QuestStep1"].transform.position - new Vector3(0, 0, 10));
+		Host.Frame();
+		Assert.True(signal.pitch > 1.9f);
 		Teleport(scene["Player"], scene["QuestStep2"].transform.position);
 		Host.Run(0.5f);
 		Assert.Equal(0, stats.Score);
@@ -209,6 +219,7 @@ public class FlowTests
 		Host.Run(2.5f);
 		Assert.Equal(0, music.Intro.volume);
 		Assert.Equal(1, music.Idle.volume);
+		Assert.True(music.Idle.isPlaying && music.Fear.isPlaying);
 		for (int i = 0; i < 50; i++) {
 			music.bFear = true;
 			Host.Frame();

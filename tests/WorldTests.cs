@@ -166,6 +166,7 @@ public class WorldTests
 		CameraAt(203.1f);
 		Assert.Equal(0.01f / 4.1f, RenderSettings.fogDensity, 5);
 		Assert.Equal(1 / 4.1f, s["Main Camera"].audio.volume, 3);
+		Assert.True(s["Main Camera"].audio.isPlaying);
 		Assert.False(Surface.Underwater.isPlaying || s["Main Camera"].particleEmitter.enabled);
 
 		WaterSurfaceEffectScript ripple = Object.FindObjectOfType(typeof(WaterSurfaceEffectScript)) as WaterSurfaceEffectScript;

@@ -226,6 +226,10 @@ namespace UnityEngine
 			}
 		}
 		internal bool enabledUnnotified { set { isEnabled = value; } }
+		/// <summary>Set when it is first enabled on an active object in the scene, the moment Awaken
+		/// runs (an AudioSource's play on awake, an Animation's default clip).</summary>
+		internal bool awoken;
+		internal virtual void Awaken() { }
 	}
 
 	/// <summary>Its messages (Start, Update, OnGUI, OnTriggerEnter...) are found by name at any access

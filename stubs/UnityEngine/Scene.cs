@@ -51,10 +51,16 @@ namespace UnityEngine
 			return all;
 		}
 
-		/// <summary>Sends OnEnable or OnDisable when a behaviour starts or stops being live: enabled, on
-		/// an active object in the scene, and not destroyed.</summary>
+		/// <summary>Awakens a behaviour the first time it is enabled on an active object in the scene;
+		/// sends OnEnable or OnDisable when a script starts or stops being live: enabled, on an active
+		/// object in the scene, and not destroyed.</summary>
 		internal static void Refresh(Component c)
 		{
+			Behaviour awake = c as Behaviour;
+			if (awake != null && !awake.awoken && !loading && !awake.destroyed && awake.enabled && awake.gameObject.active && awake.gameObject.inScene) {
+				awake.awoken = true;
+				awake.Awaken();
+			}
 			MonoBehaviour b = c as MonoBehaviour;
 			if (b == null)
 				return;

@@ -166,6 +166,8 @@ namespace UnityEngine
 		public float pitch = 1;
 		public bool mute;
 		public bool loop;
+		/// <summary>Plays when first enabled on an active object in the scene.</summary>
+		public bool playOnAwake = true;
 		/// <summary>The stand-in's own: the length of the silent clip, in seconds.</summary>
 		public float clipLength = 1;
 		/// <summary>The stand-in's own: how many times Play was called.</summary>
@@ -174,6 +176,11 @@ namespace UnityEngine
 		public bool isPlaying { get; private set; }
 
 		public void Play() { isPlaying = true; playedTime = 0; playCount++; }
+		internal override void Awaken()
+		{
+			if (playOnAwake)
+				Play();
+		}
 		public void Stop() { isPlaying = false; }
 		internal void Advance(float dt)
 		{
@@ -190,11 +197,14 @@ namespace UnityEngine
 	}
 
 	public enum QueueMode { CompleteOthers, PlayNow }
+	public enum WrapMode { Default, Once, Loop }
 
 	public class AnimationState
 	{
 		public float speed = 1;
 		public float time;
+		/// <summary>Loop plays the clip round until another is played; else it ends at its end.</summary>
+		public WrapMode wrapMode;
 		/// <summary>Settable here: the stand-in's clips are blank, 1 s unless the host says.</summary>
 		public float length = 1;
 	}
@@ -208,6 +218,10 @@ namespace UnityEngine
 		[NonSerialized] public string playing;
 		[NonSerialized] public List<string> queued = new List<string>();
 		[NonSerialized] public string blended;
+		/// <summary>The default clip, by name (the stand-in's clips are names), played when the
+		/// animation is first enabled on an active object in the scene if playAutomatically.</summary>
+		public string clip;
+		public bool playAutomatically = true;
 
 		public AnimationState this[string name]
 		{
@@ -239,6 +253,12 @@ namespace UnityEngine
 			}
 		}
 
+		internal override void Awaken()
+		{
+			if (playAutomatically && clip != null)
+				Play(clip);
+		}
+
 		void Start(string name)
 		{
 			AnimationState state = this[name];
@@ -254,7 +274,9 @@ namespace UnityEngine
 			AnimationState state = this[playing];
 			state.time += dt * state.speed;
 			if (state.time > state.length || state.time < 0) {
-				if (queued.Count > 0) {
+				if (state.wrapMode == WrapMode.Loop) {
+					state.time -= (float)Math.Floor(state.time / state.length) * state.length;
+				} else if (queued.Count > 0) {
 					string next = queued[0];
 					queued.RemoveAt(0);
 					Start(next);
