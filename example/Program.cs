@@ -1,6 +1,7 @@
 // The start: loads the example scene and runs it frame by frame from typed commands, one a line, read
 // from standard input (a terminal or a file):
 //   wait SECONDS      runs frames of 0.02 s
+//   frame SECONDS     runs one frame that long (a slow frame)
 //   press BUTTON      holds the button for one frame (and runs it)
 //   hold BUTTON       holds the button until released
 //   release BUTTON
@@ -29,6 +30,7 @@ public static class Program
 			Console.WriteLine(line.Trim());
 			switch (words[0]) {
 				case "wait": Host.Run(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+				case "frame": Host.Frame(float.Parse(arg, CultureInfo.InvariantCulture)); break;
 				case "press": Host.Press(arg); Host.Frame(); break;
 				case "hold": Host.Hold(arg); break;
 				case "release": Host.Release(arg); break;
