@@ -99,8 +99,8 @@ public static class GameScene
 		go.transform.localScale = new Vector3(2, 2, 2);
 		go.rigidbody.mass = 20;
 		Clips(go, "nage", "bite");
-		GameObject mouth = Make(name + "Mouth", new Vector3(0, 0, 0.8f), go);
-		Sphere(mouth, 0.3f, true);
+		GameObject mouth = Make(name + "Mouth", new Vector3(0, 0, 1.2f), go);
+		Sphere(mouth, 0.5f, true);
 		mouth.AddComponent<SharkMoothScript>();
 		return go.GetComponent<SharkScript>();
 	}
@@ -142,10 +142,13 @@ public static class GameScene
 		Sphere(player, 1, false);
 		PlayerMotor motor = player.AddComponent<PlayerMotor>();
 		Player gun = player.AddComponent<Player>();
-		HealthController playerHealth = player.AddComponent<HealthController>();
+		player.AddComponent<HealthController>();
 		player.AddComponent<AudioSource>().loop = true;
 		Clips(player, "nage", "scoping", "scope", "unscoping", "fastunscoping", "cut");
 		motor.Theplayer = gun;
+		// Forces that pass MaxSpeed, and Sprint's SprintSpeed, against the body's drag.
+		motor.MaxWalkForce = 200;
+		motor.MaxStrafeForce = motor.MaxFlyForce = 100;
 		GameObject rig = Make("HarpoonGun", new Vector3(0.4f, -0.3f, 0.5f), player);
 		GameObject spawn = Make("HarpoonSpawn", new Vector3(0, 0, 1.5f), rig);
 		Make("LoadedHarpoon", Vector3.zero, spawn).AddComponent<SkinnedMeshRenderer>();
@@ -155,6 +158,7 @@ public static class GameScene
 		gun.HarpoonSpawn = spawn;
 		gun.ReserveHarpoonSpawn = reserve;
 		gun.RechargingRotate = rig.transform;
+		gun.RechargingRotation = 0.8f; // radians, as the 3.x RotateAroundLocal takes: a swing of about 45°
 		GameObject knife = Make("Knife", new Vector3(-0.4f, 0, 1.3f), player);
 		gun.CutCollider = Sphere(knife, 0.4f, true);
 		knife.AddComponent<Cut>();
@@ -195,7 +199,8 @@ public static class GameScene
 		gun.InGame = game;
 		foreach (List<MonoBehaviour> paused in new[] { menu.PausableGamelogic, credits.PausableGamelogic, tutorial.PausableGamelogic }) {
 			paused.Add(input);
-			paused.Add(playerHealth);
+			paused.Add(motor);
+			paused.Add(gun);
 		}
 
 		// The intro: its camera, the ship's approach, the sharks it shows, a shark eating a fish.
@@ -224,13 +229,18 @@ public static class GameScene
 		intro.Player = player;
 		intro.Blackscreen = blank;
 		intro.PausableGamelogic.Add(input);
-		intro.PausableGamelogic.Add(playerHealth);
+		intro.PausableGamelogic.Add(motor);
+		intro.PausableGamelogic.Add(gun);
 		intro.PausableGameobject.Add(player);
 
 		// The boat, its boarding and diving button, and the recharge zone behind it.
 		GameObject boat = Make("ExplorerShip", new Vector3(0, 210, 20));
 		Body(boat, 0.5f, 10).isKinematic = true;
-		Sphere(boat, 3, false);
+		// The hull rides on a kinematic body of its own: it touches the water, for the ripples, without
+		// the water pushing the boat off the heights its bob sets.
+		GameObject hull = Make("Hull", Vector3.zero, boat);
+		Sphere(hull, 3, false);
+		hull.AddComponent<Rigidbody>().isKinematic = true;
 		boat.AddComponent<MeshRenderer>();
 		AudioSource motorSound = boat.AddComponent<AudioSource>();
 		motorSound.loop = true;
@@ -239,6 +249,7 @@ public static class GameScene
 		boatScript.enabled = false;
 		boatScript.skin = skin;
 		boatScript.MotorSound = motorSound;
+		boatScript.DirectionSensibility = 0.02f; // radians per physics step at full rudder, about 57°/s
 		boatScript.Xlimits = new Vector2(-500, 500);
 		boatScript.Zlimits = new Vector2(-500, 500);
 		boatScript.PlayerLocalKeepPosition = new Vector3(0, 4.5f, 0);
@@ -247,7 +258,8 @@ public static class GameScene
 		ParticleEmitter exhaust = Make("MotorExhaust", new Vector3(0, -1, -4), boat).AddComponent<ParticleEmitter>();
 		exhaust.localVelocity = new Vector3(0, 5, 0);
 		boatScript.MotorEmitter = new[] { exhaust };
-		GameObject button = Make("BoatLadder", new Vector3(0, -6, 0), boat);
+		// Low enough that a diver at about y 198 reaches it at any height the boat's bob stops at.
+		GameObject button = Make("BoatLadder", new Vector3(0, -12, 0), boat);
 		Sphere(button, 7, true);
 		ButtonActivator ladder = button.AddComponent<ButtonActivator>();
 		ladder.skin = skin;
@@ -322,7 +334,7 @@ public static class GameScene
 		neighbourhood.PrefabList = new Object[] { coral, ocean };
 		neighbourhood.SpawnStrengthList = new float[] { 3, 1 };
 		neighbourhood.ConstantFishCount = 6;
-		neighbourhood.SqrDisparitionDist = 120 * 120;
+		neighbourhood.SqrDisparitionDist = neighbourhood.SpawnActivationDist * neighbourhood.SpawnActivationDist;
 		neighbourhood.ThePlayer = player;
 		GameObject spawner = Make("FishSpawner", new Vector3(-30, 165, -40));
 		Sphere(spawner, 1, true);

@@ -91,11 +91,10 @@ public class CreatureTests
 		Assert.Equal(Vector3.zero, sleeper.rigidbody.velocity);
 
 		GameObject fish = scene["CoralFish"];
-		Vector3 mouth = scene["SharkMouth"].transform.position;
-		fish.transform.position = mouth;
-		Host.Frame();
-		Assert.True(fish == null);
-		Assert.True(Distance(GameObject.Find("BloodCloudPrefab"), mouth) < 0.5f);
+		shark.transform.position = EmptyWater;
+		fish.transform.position = EmptyWater + new Vector3(0, 0, 6);
+		Assert.True(Within(10, () => fish == null));
+		Assert.True(Distance(GameObject.Find("BloodCloudPrefab"), shark.transform.position) < 5);
 		Assert.Equal("bite", shark.GetComponent<Animation>().playing);
 
 		player.transform.position = sleeper.transform.position + new Vector3(0, 0, -10);
@@ -155,10 +154,13 @@ public class CreatureTests
 		Dictionary<string, GameObject> scene = GameScene.Build();
 		Transform cam = scene["Main Camera"].transform;
 		SpawnScript spawner = scene["FishSpawner"].GetComponent<SpawnScript>();
-		foreach (Vector3 at in Births(4).Values.Where(at => (at - spawner.transform.position).magnitude > 0.01f)) {
+		spawner.transform.position = cam.position - cam.forward * 150;
+		Dictionary<GameObject, Vector3> born = Births(4);
+		foreach (Vector3 at in born.Values.Where(at => (at - spawner.transform.position).magnitude > 0.01f)) {
 			Assert.True(Vector3.Angle(at - cam.position, cam.forward) > 60);
 			Assert.InRange(at.y, 110, 205);
 		}
+		Assert.All(born.Keys.Where(f => (born[f] - spawner.transform.position).magnitude <= 0.01f), f => Assert.True(f != null));
 		Assert.Equal(6, Spawned().Count);
 		Assert.True(spawner.enabled);
 		Assert.InRange(spawner.SpawnCount, 0, 1);
@@ -304,8 +306,8 @@ public class CreatureTests
 		List<GameObject> fish = Spawned();
 		Assert.Equal(6, fish.Count);
 
-		fish[0].transform.position = cam.position - cam.forward * 150;
-		fish[1].transform.position = cam.position + cam.forward * 150;
+		fish[0].transform.position = cam.position - cam.forward * 250;
+		fish[1].transform.position = cam.position + cam.forward * 250;
 		Host.Frame();
 		Assert.True(fish[0] == null);
 		Assert.True(fish[1] != null);

@@ -107,12 +107,19 @@ public class FlowTests
 		Assert.True(Play.Drew("Score:\n0"));
 
 		player.GetComponent<Player>().NbHarpoon = 3;
+		player.GetComponent<HealthController>().health = 20;
+		Host.SetAxis("Vertical", 1);
 		Host.Press("Menu");
 		Host.Frame();
 		Assert.True(Play.Logic<MenuState>().enabled);
 		Assert.False(Play.Logic<InGameState>().enabled);
+		Host.Run(1);
+		Vector3 paused = player.transform.position;
+		Host.Run(1);
+		Assert.True(Vector3.Distance(paused, player.transform.position) < 0.5f);
 		Play.Click("Play");
 		Assert.Equal(3, player.GetComponent<Player>().NbHarpoon);
+		Assert.Equal(20, player.GetComponent<HealthController>().health);
 	}
 
 	[Fact]

@@ -33,7 +33,7 @@ public class PlayerTests
 	}
 
 	[Fact]
-	public void DiverSwimsAlongItsOwnAxesWithinMaxSpeed()
+	public void DiverSwimsAlongItsOwnAxesAtMaxSpeedAndFasterSprinting()
 	{
 		GameObject player = s["Player"];
 		player.transform.rotation = Quaternion.AngleAxis(90, Vector3.up);
@@ -43,9 +43,10 @@ public class PlayerTests
 		Host.Run(1);
 		Vector3 moved = player.transform.position - start;
 		Assert.True(moved.x > 2 && Mathf.Abs(moved.z) < 0.01f, moved.ToString());
-		player.rigidbody.velocity = Vector3.forward * 50;
-		Host.Frame();
 		Assert.Equal(20, player.rigidbody.velocity.magnitude, 3);
+		Host.Hold("Sprint");
+		Host.Run(1);
+		Assert.Equal(30, player.rigidbody.velocity.magnitude, 3);
 	}
 
 	float SpeedAfterAFrameAt50()
@@ -96,13 +97,16 @@ public class PlayerTests
 	public void GunFiresOnlyWhenLoadedAndRechargedAndShowsItsMeshesByTheCount()
 	{
 		Renderer loaded = s["LoadedHarpoon"].GetComponent<Renderer>(), reserve = s["ReserveHarpoon"].GetComponent<Renderer>();
+		Transform rig = s["HarpoonGun"].transform;
 		Gun.NbHarpoon = 2;
 		Host.Hold("Harpoon");
 		Host.Run(0.5f);
 		Assert.Equal(1, Gun.NbHarpoon);
+		Assert.InRange(Vector3.Angle(rig.localRotation * Vector3.forward, Vector3.forward), 40, 50);
 		Host.Release("Harpoon");
 		Host.Run(0.7f);
 		Assert.True(loaded.enabled && !reserve.enabled);
+		Assert.Equal(Quaternion.identity, rig.localRotation);
 		Host.Hold("Harpoon");
 		Host.Run(1.5f);
 		Assert.Equal(0, Gun.NbHarpoon);

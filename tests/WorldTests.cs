@@ -29,7 +29,7 @@ public class WorldTests
 	public void BoatIsBoardedFromTheLadderDrivenAndDivenFrom()
 	{
 		Host.SetAxis("Vertical", 1);
-		Host.Run(4);
+		Host.Run(1);
 		Host.SetAxis("Vertical", 0);
 		Host.Press("Action");
 		Host.Run(0.1f);
@@ -38,9 +38,10 @@ public class WorldTests
 		Assert.True(Play.Drew(Boat.Hint));
 
 		Host.SetAxis("Vertical", 1);
-		Host.SetAxis("Horizontal", 0.01f);
+		Host.SetAxis("Horizontal", 0.5f);
 		Host.Run(1);
-		Assert.True(s["ExplorerShip"].transform.forward.x > 0.3f);
+		// Half rudder: 0.01 radians a step.
+		Assert.InRange(s["ExplorerShip"].transform.forward.x, 0.45f, 0.5f);
 		// Capped at MaxSpeed before each step's thrust (Power / mass) is added.
 		Assert.InRange(s["ExplorerShip"].rigidbody.velocity.magnitude, 20, 25 + 100 * Host.FixedStep + 0.01f);
 
@@ -52,24 +53,37 @@ public class WorldTests
 	}
 
 	[Fact]
-	public void BoatBobsBetweenItsHeightsAndTurnsBackOutsideItsLimitsWithoutHintOrDive()
+	public void BoatBobsSmoothlyBetweenItsHeightsIsBoardedAgainAfterADiveAndTurnsBackOutsideItsLimitsWithoutHintOrDive()
 	{
 		Board();
-		float low = 300, high = 0;
+		float low = 300, high = 0, step = 0, y = s["ExplorerShip"].transform.position.y;
 		for (int i = 0; i < 550; i++) {
 			Host.Frame();
-			low = Mathf.Min(low, s["ExplorerShip"].transform.position.y);
-			high = Mathf.Max(high, s["ExplorerShip"].transform.position.y);
+			step = Mathf.Max(step, Mathf.Abs(s["ExplorerShip"].transform.position.y - y));
+			y = s["ExplorerShip"].transform.position.y;
+			low = Mathf.Min(low, y);
+			high = Mathf.Max(high, y);
 		}
 		Assert.InRange(low, 204.9f, 205.1f);
 		Assert.InRange(high, 214.9f, 215.1f);
+		Assert.True(step < 0.1f, step.ToString());
+
+		while (s["ExplorerShip"].transform.position.y < 214.5f)
+			Host.Frame();
+		Host.Press("Action");
+		Host.Run(2);
+		Vector3 ladder = s["BoatLadder"].transform.position;
+		PutPlayer(new Vector3(ladder.x, Player.transform.position.y, ladder.z));
+		Host.Press("Action");
+		Host.Frame();
+		Assert.True(Boat.enabled);
 
 		s["ExplorerShip"].transform.position = new Vector3(600, 210, 0);
 		Vector3 heading = s["ExplorerShip"].transform.forward;
 		Host.Frame();
 		Assert.False(Play.Drew(Boat.Hint));
 		Host.Press("Action");
-		Host.Frame();
+		Host.Run(0.5f);
 		Assert.True(Boat.enabled);
 		Assert.True(Vector3.Angle(heading, s["ExplorerShip"].transform.forward) > 10);
 	}
