@@ -197,7 +197,7 @@ namespace UnityEngine
 	}
 
 	public enum QueueMode { CompleteOthers, PlayNow }
-	public enum WrapMode { Default, Once, Loop }
+	public enum WrapMode { Default, Loop }
 
 	public class AnimationState
 	{
@@ -218,10 +218,9 @@ namespace UnityEngine
 		[NonSerialized] public string playing;
 		[NonSerialized] public List<string> queued = new List<string>();
 		[NonSerialized] public string blended;
-		/// <summary>The default clip, by name (the stand-in's clips are names), played when the
-		/// animation is first enabled on an active object in the scene if playAutomatically.</summary>
+		/// <summary>The default clip, by name (the stand-in's clips are names), played automatically
+		/// when the animation is first enabled on an active object in the scene.</summary>
 		public string clip;
-		public bool playAutomatically = true;
 
 		public AnimationState this[string name]
 		{
@@ -255,7 +254,7 @@ namespace UnityEngine
 
 		internal override void Awaken()
 		{
-			if (playAutomatically && clip != null)
+			if (clip != null)
 				Play(clip);
 		}
 
