@@ -56,16 +56,16 @@ namespace UnityEngine
 		/// object in the scene, and not destroyed.</summary>
 		internal static void Refresh(Component c)
 		{
-			Behaviour awake = c as Behaviour;
-			if (awake != null && !awake.awoken && !loading && !awake.destroyed && awake.enabled && awake.gameObject.active && awake.gameObject.inScene) {
-				awake.awoken = true;
-				awake.Awaken();
+			Behaviour behaviour = c as Behaviour;
+			if (behaviour == null)
+				return;
+			bool shouldLive = !loading && !behaviour.destroyed && behaviour.enabled && behaviour.gameObject.active && behaviour.gameObject.inScene;
+			if (shouldLive && !behaviour.awoken) {
+				behaviour.awoken = true;
+				behaviour.Awaken();
 			}
 			MonoBehaviour b = c as MonoBehaviour;
-			if (b == null)
-				return;
-			bool shouldLive = !loading && !b.destroyed && b.enabled && b.gameObject.active && b.gameObject.inScene;
-			if (shouldLive == b.live)
+			if (b == null || shouldLive == b.live)
 				return;
 			b.live = shouldLive;
 			Messages.Call(b, shouldLive ? "OnEnable" : "OnDisable");
