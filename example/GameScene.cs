@@ -142,7 +142,7 @@ public static class GameScene
 		Sphere(player, 1, false);
 		PlayerMotor motor = player.AddComponent<PlayerMotor>();
 		Player gun = player.AddComponent<Player>();
-		player.AddComponent<HealthController>();
+		HealthController playerHealth = player.AddComponent<HealthController>();
 		player.AddComponent<AudioSource>().loop = true;
 		Clips(player, "nage", "scoping", "scope", "unscoping", "fastunscoping", "cut");
 		motor.Theplayer = gun;
@@ -202,6 +202,8 @@ public static class GameScene
 			paused.Add(motor);
 			paused.Add(gun);
 		}
+		// Every game ends in the credits: closing them switches the diver's health back on, which refills it.
+		credits.PausableGamelogic.Add(playerHealth);
 
 		// The intro: its camera, the ship's approach, the sharks it shows, a shark eating a fish.
 		GameObject cinematic = Make("CinematicCamera", new Vector3(53, 216, 115));

@@ -135,6 +135,9 @@ public class FlowTests
 		Host.Run(2.2f);
 		Assert.True(Play.Logic<CreditState>().enabled);
 		Assert.False(Play.Logic<InGameState>().enabled);
+		Play.Click("Back");
+		Play.Click("Play");
+		Assert.Equal(100, scene["Player"].GetComponent<HealthController>().health);
 	}
 
 	[Fact]
