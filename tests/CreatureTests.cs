@@ -96,6 +96,7 @@ public class CreatureTests
 		Assert.True(Within(10, () => fish == null));
 		Assert.True(Distance(GameObject.Find("BloodCloudPrefab"), shark.transform.position) < 5);
 		Assert.Equal("bite", shark.GetComponent<Animation>().playing);
+		Assert.True(Within(1, () => shark.GetComponent<Animation>().playing == "nage"));
 
 		player.transform.position = sleeper.transform.position + new Vector3(0, 0, -10);
 		Assert.True(Within(3, () => player.GetComponent<HealthController>().health < 100));

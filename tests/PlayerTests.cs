@@ -86,6 +86,8 @@ public class PlayerTests
 		Assert.Equal("unscoping", Anim.playing);
 		Assert.Equal(-1, Anim["unscoping"].speed);
 		Assert.False(Gun.bScope);
+		Host.Run(0.6f);
+		Assert.Equal("nage", Anim.playing);
 
 		Host.Press("Cut");
 		Host.Frame();

@@ -214,7 +214,7 @@ namespace UnityEngine
 	{
 		[NonSerialized] Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 		/// <summary>The stand-in's own records: the clip playing (null when none), the clips queued after
-		/// it, and the last clip blended in.</summary>
+		/// it, and the clip blended in beside it, played on when it ends.</summary>
 		[NonSerialized] public string playing;
 		[NonSerialized] public List<string> queued = new List<string>();
 		[NonSerialized] public string blended;
@@ -235,16 +235,16 @@ namespace UnityEngine
 		public bool Play(string name)
 		{
 			queued.Clear();
+			blended = null;
 			Start(name);
 			return true;
 		}
 		public void Blend(string name) { blended = name; }
-		public void Stop() { playing = null; queued.Clear(); }
+		public void Stop() { playing = blended = null; queued.Clear(); }
 		public void PlayQueued(string name, QueueMode mode)
 		{
 			if (mode == QueueMode.PlayNow) {
-				queued.Clear();
-				Start(name);
+				Play(name);
 			} else if (playing == null) {
 				Start(name);
 			} else {
@@ -279,6 +279,9 @@ namespace UnityEngine
 					string next = queued[0];
 					queued.RemoveAt(0);
 					Start(next);
+				} else if (blended != null) {
+					Start(blended);
+					blended = null;
 				} else {
 					playing = null;
 				}
