@@ -13,11 +13,12 @@ public class GenericPhysicTestZoneScript : MonoBehaviour {
 	}
 
     /// <summary>
-    /// Stay fires every physics step per overlap, so avoidance is applied continuously.
+    /// Stay fires every physics step per overlap, so avoidance is applied continuously; a dead
+    /// creature's zone, switched off, no longer steers its body.
     /// </summary>
     protected virtual void OnTriggerStay(Collider other)
     {
-        if (other != null && other.gameObject != null)
+        if (enabled && other != null && other.gameObject != null)
         {
             ParentBehaviour.PhysicInteractWith(other.gameObject);
         }

@@ -62,7 +62,7 @@ public class HealthController : MonoBehaviour
     /// </summary>
     void FixedUpdate()
     {
-        if(IsDead)
+        if(IsDead && rigidbody != null)
         {
             // Time of Death expired : Destroy or Freeze ?
             if(DeathTime < 0)

@@ -91,8 +91,12 @@ public class Quest : MonoBehaviour {
 	void OnEnable()
 	{
 		// Distance squared at activation serves as the reference for the pitch ratio; a step
-		// enabled on top of the player gives 0 and divides by zero later.
-		ReferenceDist = (ThePlayer.transform.position - transform.position).sqrMagnitude;
+		// enabled on top of the player gives 0 and divides by zero later. An unset player is looked
+		// up as in Start; while none is found, the last reference stays.
+		if(ThePlayer == null)
+			ThePlayer = GameObject.FindGameObjectWithTag("Player");
+		if(ThePlayer != null)
+			ReferenceDist = (ThePlayer.transform.position - transform.position).sqrMagnitude;
 	}
 	
 	void OnGUI()

@@ -22,7 +22,7 @@ public class TreasureScript : MonoBehaviour {
 	}
 
 	protected void OnTriggerEnter(Collider other) {
-		if(other != null) {
+		if(other != null && enabled) {
 			if(other.gameObject == ThePlayer) {
 				// get StatsManager
 				StatsManager stat = FindObjectOfType(typeof(StatsManager)) as StatsManager;

@@ -184,6 +184,8 @@ public class FlowTests
 		Dictionary<string, GameObject> scene = Play.InGame();
 		StatsManager stats = Play.Logic<StatsManager>();
 		AudioSource signal = scene["Player"].audio;
+		// A step whose player is left unset finds it.
+		scene["QuestStep2"].GetComponent<Quest>().ThePlayer = null;
 		Assert.True(signal.isPlaying && signal.pitch < 1.1f);
 		Teleport(scene["Player"], scene["QuestStep1"].transform.position - new Vector3(0, 0, 10));
 		Host.Frame();
@@ -199,6 +201,8 @@ public class FlowTests
 		Assert.False(scene["QuestStep1"].GetComponent<Quest>().enabled);
 		Assert.True(scene["QuestStep2"].GetComponent<Quest>().enabled);
 		Assert.True(Play.Drew("Reach the wreck"));
+		// Still where the next step was enabled: the signal's pitch is 1.
+		Assert.Equal(1, signal.pitch, 2);
 	}
 
 	[Fact]
@@ -218,6 +222,15 @@ public class FlowTests
 		Assert.True(fish.transform.position.y < y - 3);
 		Host.Run(health.DeathTime + 0.1f);
 		Assert.True(fish == null);
+
+		// A body that stays sinks onto the soil and, once slowed there, keeps still.
+		GameObject corpse = scene["CoralFish"];
+		corpse.GetComponent<HealthController>().CorpseDisparition = false;
+		Teleport(corpse, new Vector3(0, 103, -150));
+		corpse.SendMessage("OnHit");
+		Host.Run(corpse.GetComponent<HealthController>().DeathTime + 0.5f);
+		Assert.True(corpse != null && corpse.rigidbody == null);
+		Assert.DoesNotContain(Host.Log, line => line.StartsWith("error"));
 	}
 
 	[Fact]

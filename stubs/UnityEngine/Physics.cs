@@ -446,15 +446,15 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>A physics message goes to the enabled behaviours of the collider's own object, while
-		/// that object is active and in the scene (a treasure disabled once picked up scores no more).</summary>
+		/// <summary>A physics message goes to every behaviour of the collider's own object, enabled or
+		/// not, while that object is active and in the scene, as the engine sends it to disabled ones too.</summary>
 		static void Notify(Collider self, string message, object arg)
 		{
 			GameObject go = self.gameObject;
 			if (self.destroyed || go == null || !go.active || !go.inScene)
 				return;
 			foreach (Component c in go.components.ToArray())
-				if (c is MonoBehaviour && !c.destroyed && ((MonoBehaviour)c).enabled)
+				if (c is MonoBehaviour && !c.destroyed)
 					Messages.Call((MonoBehaviour)c, message, arg);
 		}
 	}
