@@ -112,9 +112,11 @@ public class BoatScript : MonoBehaviour {
 		  ||transform.position.z < Zlimits.x
 		  ||transform.position.z > Zlimits.y) {
 			// look at center when out position limits
-			DirectionInput = Vector3.Angle(transform.forward, -transform.position.normalized);
-			// Vector3.Angle is unsigned, 0..180 degrees, so this gives a 0..1 turn input that
-			// always turns the same way until the boat is back inside the limits.
+			Vector3 toCentre = -transform.position;
+			toCentre.y = 0;
+			DirectionInput = Vector3.Angle(transform.forward, toCentre) * Mathf.Sign(Vector3.Cross(transform.forward, toCentre).y);
+			// The angle on the water, signed by the side the centre lies on, gives a -1..1 turn
+			// input towards the centre until the boat is back inside the limits.
 			DirectionInput /= 180;
 
 			// hide Gui hint when boat is not in game board

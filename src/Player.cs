@@ -99,6 +99,8 @@ public class Player : MonoBehaviour {
                 // Per-frame steps never sum exactly, so the rotation is snapped back to rest when
                 // recharge ends.
                 RechargingRotate.localRotation = Quaternion.identity;
+                ReserveHarpoonSpawn.active = true;
+                HarpoonSpawn.active = true;
             }
         }
 

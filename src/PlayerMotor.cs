@@ -58,14 +58,14 @@ public class PlayerMotor : MonoBehaviour {
 
 		if(inputSprint)
 		{
-            if (rigidbody.velocity.magnitude > SprintSpeed)
+            if (rigidbody.velocity.magnitude > SprintSpeed * CutMultiplier)
             {
                 rigidbody.velocity = rigidbody.velocity.normalized * SprintSpeed * CutMultiplier;
             }
 		}
 		else
 		{
-            if (rigidbody.velocity.magnitude > MaxSpeed)
+            if (rigidbody.velocity.magnitude > MaxSpeed * CutMultiplier)
             {
                 rigidbody.velocity = rigidbody.velocity.normalized * MaxSpeed * CutMultiplier;
             }

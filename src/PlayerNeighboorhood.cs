@@ -162,7 +162,7 @@ public class PlayerNeighboorhood : MonoBehaviour
                     if (Vector3.Angle(dir, transform.forward) > Camera.mainCamera.fov * 1.1f)
                     {
                         Destroy(fish);
-                        SpawnedList.Remove(fish);
+                        RegisteredFishList.Remove(fish);
                         break;
                     }
                 }
@@ -283,7 +283,7 @@ public class PlayerNeighboorhood : MonoBehaviour
                     if (Vector3.Angle(dir, transform.forward) > Camera.mainCamera.fov * 1.1f)
                     {
                         Destroy(fish);
-                        SpawnedList.Remove(fish);
+                        RegisteredFishList.Remove(fish);
                         break;
                     }
                 }

@@ -22,8 +22,7 @@ public class SpawnScript : MonoBehaviour {
 	
 		if(SpawnCount > 0 && SpawnReady && PlayerNeighboorhoodScript.SpawningSwitch)
 		{
-			// Random.value can equal 1, which yields index Count and is out of range.
-			GameObject Bot =Instantiate(Prefabs[(int)(Random.value*(Prefabs.Count))] ) as GameObject;
+			GameObject Bot =Instantiate(Prefabs[Random.Range(0, Prefabs.Count)] ) as GameObject;
 			Bot.transform.position = transform.position;
 			LastBot = Bot.transform;
 			SpawnReady = false;

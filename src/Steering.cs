@@ -312,7 +312,7 @@ public class Steering : MonoBehaviour {
 			// If we are colliding with an obstacle (ie not with a rigidbody)
 			if(raycastHit.rigidbody == null) {
 				// We check on which side the obstacle is (could be managed better)
-				direction = transform.worldToLocalMatrix * raycastHit.transform.position;
+				direction = transform.worldToLocalMatrix.MultiplyPoint3x4(raycastHit.transform.position);
 				direction.z = 0;
 
 				// If we are close, we anticpate much
@@ -342,7 +342,7 @@ public class Steering : MonoBehaviour {
 			// If we are colliding with an obstacle (ie not with a rigidbody)
 			if(raycastHit.rigidbody == null) {
 				// We check on which side the obstacle is (could be managed better)
-				direction = transform.worldToLocalMatrix * raycastHit.transform.position;
+				direction = transform.worldToLocalMatrix.MultiplyPoint3x4(raycastHit.transform.position);
 				direction.z = 0;
 				
 				// If we are close, we anticpate much
@@ -365,7 +365,7 @@ public class Steering : MonoBehaviour {
 	public void ObstacleAvoid( Vector3 _Target, Vector3 _Extends) {
 		// The obstacle is treated as a sphere. Its squared reach combines the distance travelled
 		// in m_AnticipationTime, the separation distance and the squared extents.
-		Vector3	targetPosition = transform.worldToLocalMatrix * _Target;
+		Vector3	targetPosition = transform.worldToLocalMatrix.MultiplyPoint3x4(_Target);
 		
 		// With speed 2, m_AnticipationTime 1, m_SqrSeparationDist 9 and extents (1,1,1),
 		// squareRadius = 4 + 9 + 3 = 16.
@@ -452,7 +452,7 @@ public class Steering : MonoBehaviour {
 		// We check if we're not driving to the right point	
 		Vector3 position = transform.position + rigidbody.velocity * Time.deltaTime ;
 		
-		Vector3 axisPosition = m_Path[m_PathIndex].transform.worldToLocalMatrix * position;
+		Vector3 axisPosition = m_Path[m_PathIndex].transform.worldToLocalMatrix.MultiplyPoint3x4(position);
 		
 		// Projection on segment
 		float axisValue = Vector3.Dot(position - m_Path[m_PathIndex].transform.position, direction.normalized);
@@ -580,9 +580,8 @@ public class Steering : MonoBehaviour {
 	/// Because moving one info of a group makes it move everywhere we move back all infos
 	/// </summary>
 	public void SeparationOfGroup(List<GameObject> Neighboor) {
-		// This call appends the caller to the list passed in, so the caller's list grows by one
-		// each call.
-		Neighboor.Add(gameObject);
+		// A copy of the list passed in, with this body added, so the caller's list is kept.
+		Neighboor = new List<GameObject>(Neighboor) { gameObject };
 
 		for(int i = 0; i < Neighboor.Count; i++) {
 			// Every ordered pair is visited and each visit pushes both members, so every close
@@ -901,7 +900,7 @@ public class Steering : MonoBehaviour {
 		bool bNoLeaderBehind = true;
 
 		// This body's position in the leader's local frame, with z along the leader's forward.
-		Vector3 relativeVelocity = _Leader.transform.worldToLocalMatrix * transform.position;
+		Vector3 relativeVelocity = _Leader.transform.worldToLocalMatrix.MultiplyPoint3x4(transform.position);
 
 		// A follower up to m_MainVelocity units in front of the leader and within the separation
 		// radius sideways is pushed aside out of the leader's path.
@@ -943,7 +942,7 @@ public class Steering : MonoBehaviour {
 		float closestLeaderDist = float.MaxValue;
 		foreach(GameObject leader in _Leader ){
 
-			Vector3 relativeVelocity = leader.transform.worldToLocalMatrix * transform.position;
+			Vector3 relativeVelocity = leader.transform.worldToLocalMatrix.MultiplyPoint3x4(transform.position);
 
 			float squaredLeaderDist = relativeVelocity.sqrMagnitude;
 			if (squaredLeaderDist < closestLeaderDist) {
@@ -982,7 +981,7 @@ public class Steering : MonoBehaviour {
 	private void LeaderFollowing() {
 		bool bNoLeaderBehind = true;
 		
-		Vector3 relativeVelocity = m_MovingTarget.transform.worldToLocalMatrix * transform.position;
+		Vector3 relativeVelocity = m_MovingTarget.transform.worldToLocalMatrix.MultiplyPoint3x4(transform.position);
 		
 		if(relativeVelocity.z > 0 && relativeVelocity.z < m_MainVelocity) {
 			relativeVelocity.z = 0;
@@ -1026,7 +1025,7 @@ public class Steering : MonoBehaviour {
 			if(script != null) {
 				bool bNoLeaderBehind = true;
 				
-				Vector3 relativeVelocity = transform.worldToLocalMatrix * elem.transform.position;
+				Vector3 relativeVelocity = transform.worldToLocalMatrix.MultiplyPoint3x4(elem.transform.position);
 
 				// Behind the targte or too close -> forces from behind
 				if(relativeVelocity.z > 0 && relativeVelocity.z < m_MainVelocity * m_AnticipationTime) {
@@ -1035,7 +1034,7 @@ public class Steering : MonoBehaviour {
 						Vector3 force = relativeVelocity;
 						force = transform.localToWorldMatrix * force;
 						force = force.normalized * m_MainVelocity;
-						SetForce(force);
+						script.SetForce(force);
 						
 						bNoLeaderBehind = false;
 					}
@@ -1056,7 +1055,7 @@ public class Steering : MonoBehaviour {
 			}
 		}
 
-		// SeparationOfGroup appends this leader to _Followers.
+		// SeparationOfGroup adds this leader to a copy of _Followers.
 		SeparationOfGroup(_Followers);
 	}
 

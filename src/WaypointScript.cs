@@ -69,7 +69,7 @@ public class WaypointScript : MonoBehaviour
 	void OnTriggerEnter (Collider _other)
 	{
 		// Check for collision with layer "TargetLayer"
-		if(_other != null && (_other.gameObject.layer & LayerMask.NameToLayer(TargetLayer)) != 0)
+		if(_other != null && _other.gameObject.layer == LayerMask.NameToLayer(TargetLayer))
 		{
 			GenericBehaviourScript generic = _other.GetComponentInChildren<GenericBehaviourScript>();
 			if(generic != null)

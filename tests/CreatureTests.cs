@@ -136,10 +136,14 @@ public class CreatureTests
 	{
 		Dictionary<string, GameObject> scene = GameScene.Build();
 		GameObject[] path = { scene["Waypoint1"], scene["Waypoint2"], scene["Waypoint3"] };
-		GameObject fish = scene["PathFish"];
+		GameObject fish = scene["PathFish"], stranger = scene["OceanFish"];
 		Steering steer = fish.GetComponent<Steering>();
+		// Layer 9 shares a bit with the path's layer 8, yet is another layer.
+		stranger.layer = 9;
+		stranger.transform.position = path[1].transform.position;
 		Host.Run(0.1f);
 		Assert.Equal(STATE.PATH, Brain(fish).State);
+		Assert.NotEqual(STATE.PATH, Brain(stranger).State);
 		Assert.Equal(path, steer.m_Path);
 		for (int i = 0; i < 3; i++) {
 			Transform from = path[i].transform, to = path[(i + 1) % 3].transform;
@@ -317,5 +321,69 @@ public class CreatureTests
 			Host.Frame(0.05f);
 		Assert.InRange(Spawned().Count, 0, 3);
 		Assert.True(Within(5, () => Spawned().Count == 6));
+	}
+
+	[Fact]
+	public void SpawnerFishRemovedFarOrWhenSlowLeaveTheirPlaceUnderTheCap()
+	{
+		Dictionary<string, GameObject> scene = GameScene.Build();
+		Transform cam = scene["Main Camera"].transform;
+		PlayerNeighboorhood neighbourhood = cam.GetComponent<PlayerNeighboorhood>();
+		neighbourhood.SpawnStrengthList = new float[] { 0, 0 };
+		neighbourhood.ConstantFishCount = 2;
+		scene["FishSpawner"].transform.position = EmptyWater;
+		Host.Frame();
+		GameObject far = scene["CoralFish"], near = scene["OceanFish"];
+		far.transform.position = cam.position - cam.forward * 250;
+		near.transform.position = cam.position - cam.forward * 50;
+		cam.SendMessage("RegisterFish", far);
+		cam.SendMessage("RegisterFish", near);
+
+		// Two of a cap of two; the far unseen one goes, and the next frame counts one.
+		Host.Frame();
+		Assert.False(neighbourhood.SpawningSwitch);
+		Host.Frame();
+		Assert.True(far == null && neighbourhood.SpawningSwitch);
+		// A slow frame lowers the cap to one and removes the unseen one left; the next counts none.
+		Host.Frame(0.2f);
+		Host.Frame();
+		Assert.True(near == null && neighbourhood.SpawningSwitch);
+	}
+
+	[Fact]
+	public void SteeringReadsPositionsInTheBodysOwnFrameAndPushesTheRightBody()
+	{
+		Dictionary<string, GameObject> scene = GameScene.Build();
+		GameObject leader = scene["SharkEater"], follower = scene["EatedFish"];
+		Steering lead = leader.GetComponent<Steering>(), follow = follower.GetComponent<Steering>();
+		lead.m_State = follow.m_State = Steering.STATE.NONE;
+		// Away from the origin, the leader facing +z with the follower just ahead on its right.
+		Action place = () => {
+			foreach (GameObject go in new[] { leader, follower }) {
+				go.transform.rotation = Quaternion.identity;
+				go.rigidbody.velocity = Vector3.zero;
+			}
+			leader.transform.position = new Vector3(50, 170, 50);
+			follower.transform.position = new Vector3(50.5f, 170, 51);
+		};
+
+		place();
+		List<GameObject> followers = new List<GameObject> { follower };
+		lead.LeadingOfGroup(followers);
+		Host.Frame();
+		Assert.Single(followers);
+		// The follower in the leader's path is pushed aside; the leader only moves off its neighbour.
+		Assert.True(follower.rigidbody.velocity.x > 0 && leader.rigidbody.velocity.x < 0);
+
+		place();
+		follow.LeaderFollowing(leader);
+		Host.Frame();
+		Assert.True(follower.rigidbody.velocity.x > 0);
+
+		// An obstacle three ahead and half a unit to the right pushes left.
+		place();
+		lead.ObstacleAvoid(new Vector3(50.5f, 170, 53), Vector3.one);
+		Host.Frame();
+		Assert.True(leader.rigidbody.velocity.x < 0);
 	}
 }

@@ -20,6 +20,9 @@ public class PhysicsTests
 		GameObject player = Still(scene["Player"], scene["Player"].transform.position);
 		GameObject fish = scene["OceanFish"];
 		fish.GetComponent<OceanFishScript>().enabled = false;
+		// A frame in place first, so no avoidance force the fish met where it was still moves it.
+		Still(fish, scene["HarpoonSpawn"].transform.position + player.transform.forward * 4);
+		Host.Frame();
 		Still(fish, scene["HarpoonSpawn"].transform.position + player.transform.forward * 4);
 		float health = fish.GetComponent<HealthController>().health;
 

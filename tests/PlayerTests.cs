@@ -107,6 +107,7 @@ public class PlayerTests
 		Assert.InRange(Vector3.Angle(rig.localRotation * Vector3.forward, Vector3.forward), 40, 50);
 		Host.Release("Harpoon");
 		Host.Run(0.7f);
+		Assert.True(s["HarpoonSpawn"].active && s["ReserveHarpoonSpawn"].active);
 		Assert.True(loaded.enabled && !reserve.enabled);
 		Assert.Equal(Quaternion.identity, rig.localRotation);
 		Host.Hold("Harpoon");

@@ -193,6 +193,8 @@ namespace UnityEngine
 				m[12] * v.x + m[13] * v.y + m[14] * v.z + m[15] * v.w);
 		}
 		public static Vector3 operator *(Matrix4x4 a, Vector3 v) { return a * (Vector4)v; }
+		/// <summary>A point (w = 1), so the translation applies.</summary>
+		public Vector3 MultiplyPoint3x4(Vector3 p) { return this * new Vector4(p.x, p.y, p.z, 1); }
 	}
 
 	public static class Mathf
@@ -202,6 +204,8 @@ namespace UnityEngine
 		public static float Min(float a, float b) { return a < b ? a : b; }
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static float Abs(float a) { return Math.Abs(a); }
+		/// <summary>1 for zero and above, -1 below.</summary>
+		public static float Sign(float f) { return f >= 0 ? 1 : -1; }
 		public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
@@ -242,6 +246,8 @@ namespace UnityEngine
 		internal static System.Random rng = new System.Random(1);
 		/// <summary>Between 0 and 1, both included.</summary>
 		public static float value { get { return rng.Next(0, 1000001) / 1000000f; } }
+		/// <summary>From min, included, to max, left out.</summary>
+		public static int Range(int min, int max) { return max > min ? rng.Next(min, max) : min; }
 		public static Vector3 insideUnitSphere
 		{
 			get {
