@@ -12,7 +12,7 @@ public class SharkMoothScript : MonoBehaviour {
 	}
 
 	protected void OnTriggerEnter (Collider other) {
-		if (other != null && other.gameObject != null)
+		if (enabled && other != null && other.gameObject != null)
 		{
 			// Any trigger contact counts as a bite; SharkScript.Eat decides what happens to the
 			// other object.

@@ -104,6 +104,17 @@ public class CreatureTests
 		Assert.Same(player, Brain(sleeper).Target[0]);
 		Assert.True(scene["FearMusic"].GetComponent<AudioSource>().volume > 0.5f);
 		Assert.Equal("bite", sleeper.GetComponent<Animation>().playing);
+
+		// A dead shark's mouth bites no more.
+		HealthController health = player.GetComponent<HealthController>();
+		player.transform.position = EmptyWater;
+		sleeper.GetComponent<HealthController>().health = 1;
+		sleeper.SendMessage("OnHit");
+		Host.Frame();
+		float before = health.health;
+		player.transform.position = Play.Child(sleeper, "SleepingSharkMouth").position;
+		Host.Run(0.1f);
+		Assert.True(health.health >= before);
 	}
 
 	[Fact]
