@@ -343,6 +343,9 @@ public static class GameScene
 		SpawnScript spawnScript = spawner.AddComponent<SpawnScript>();
 		spawnScript.Prefabs.Add(coral);
 		spawnScript.MaxCountToSpawn = 3;
+		// Compared with the squared distance: the next fish comes once the last is 2 units off, so a
+		// second one joins the first that the zone holds about 3 units away.
+		spawnScript.SpawnMinDist = 4;
 		spawnScript.enabled = false;
 	}
 

@@ -91,8 +91,13 @@ public class CreatureTests
 		Assert.Equal(Vector3.zero, sleeper.rigidbody.velocity);
 
 		GameObject fish = scene["CoralFish"];
-		shark.transform.position = EmptyWater;
+		shark.transform.position = EmptyWater - new Vector3(0, 0, 50);
 		fish.transform.position = EmptyWater + new Vector3(0, 0, 6);
+		// Each leaves what it met where it was; then the shark, at rest, faces the fish.
+		Host.Frame();
+		shark.transform.position = EmptyWater;
+		shark.transform.rotation = Quaternion.identity;
+		shark.rigidbody.velocity = Vector3.zero;
 		Assert.True(Within(10, () => fish == null));
 		Assert.True(Distance(GameObject.Find("BloodCloudPrefab"), shark.transform.position) < 5);
 		Assert.Equal("bite", shark.GetComponent<Animation>().playing);
