@@ -608,8 +608,6 @@ public class Steering : MonoBehaviour {
 								script.SetForce(resultantForce * script.m_FlockSepCohesAlign.x);
 							}
 
-							script = null;
-
 							script = Neighboor[j].GetComponent<Steering>();
 							
 							if(script != null) {
@@ -789,7 +787,7 @@ public class Steering : MonoBehaviour {
 
 		Vector3 arvForce = Vector3.zero;
 		Vector3 cohForce = Vector3.zero;
-		Vector3 alnForce = Vector3.zero;
+		Vector3 sepForce = Vector3.zero;
 		int count = 0; 
 
 		foreach(GameObject elem in Neighboor) {
@@ -804,12 +802,11 @@ public class Steering : MonoBehaviour {
 				squaredForce = (transform.position - elem.transform.position).sqrMagnitude / m_SqrSeparationDist;
 
 				if(squaredForce < 1) {
-					alnForce = (transform.position - elem.transform.position) * (1 - squaredForce);
+					sepForce = (transform.position - elem.transform.position) * (1 - squaredForce);
 
-					// The variable named alnForce holds the separation push here. It is
-					// normalized, so only the direction, weighted by m_FlockSepCohesAlign.x,
-					// survives.
-					SetForce(alnForce.normalized * m_FlockSepCohesAlign.x);					
+					// The separation push is normalized, so only the direction, weighted by
+					// m_FlockSepCohesAlign.x, survives.
+					SetForce(sepForce.normalized * m_FlockSepCohesAlign.x);					
 					
 				}
 				count++;
@@ -900,14 +897,14 @@ public class Steering : MonoBehaviour {
 		bool bNoLeaderBehind = true;
 
 		// This body's position in the leader's local frame, with z along the leader's forward.
-		Vector3 relativeVelocity = _Leader.transform.worldToLocalMatrix.MultiplyPoint3x4(transform.position);
+		Vector3 relativePosition = _Leader.transform.worldToLocalMatrix.MultiplyPoint3x4(transform.position);
 
 		// A follower up to m_MainVelocity units in front of the leader and within the separation
 		// radius sideways is pushed aside out of the leader's path.
-		if(relativeVelocity.z > 0 && relativeVelocity.z < m_MainVelocity) {
-			relativeVelocity.z = 0;
-			if(relativeVelocity.sqrMagnitude < m_SqrSeparationDist) {
-				Vector3 force = relativeVelocity;
+		if(relativePosition.z > 0 && relativePosition.z < m_MainVelocity) {
+			relativePosition.z = 0;
+			if(relativePosition.sqrMagnitude < m_SqrSeparationDist) {
+				Vector3 force = relativePosition;
 				force = _Leader.transform.localToWorldMatrix * force;
 				force = force.normalized * m_MainVelocity;
 				SetForce(force);
@@ -922,10 +919,10 @@ public class Steering : MonoBehaviour {
 			Vector3 direction = _Leader.transform.position - _Leader.transform.forward * Mathf.Sqrt(m_SqrSeparationDist);
 			direction -= transform.position;
 
-			float realDirection = direction.magnitude;
-			float desiredSpeed1 = m_MainVelocity * (realDirection * realDirection / m_SqrAnticipationDist);
+			float distance = direction.magnitude;
+			float desiredSpeed1 = m_MainVelocity * (distance * distance / m_SqrAnticipationDist);
 			float desiredSpeed2 = Mathf.Min(desiredSpeed1, m_MainVelocity);
-			Vector3 desiredVelocity = (desiredSpeed2 / realDirection) * direction;
+			Vector3 desiredVelocity = (desiredSpeed2 / distance) * direction;
 
 			desiredVelocity -= rigidbody.velocity;
 
@@ -942,18 +939,18 @@ public class Steering : MonoBehaviour {
 		float closestLeaderDist = float.MaxValue;
 		foreach(GameObject leader in _Leader ){
 
-			Vector3 relativeVelocity = leader.transform.worldToLocalMatrix.MultiplyPoint3x4(transform.position);
+			Vector3 relativePosition = leader.transform.worldToLocalMatrix.MultiplyPoint3x4(transform.position);
 
-			float squaredLeaderDist = relativeVelocity.sqrMagnitude;
+			float squaredLeaderDist = relativePosition.sqrMagnitude;
 			if (squaredLeaderDist < closestLeaderDist) {
 				closestLeaderDist = squaredLeaderDist;
 				closestLeader = leader;
 			}
 
-			if(relativeVelocity.z > 0 && relativeVelocity.z < m_MainVelocity) {
-				relativeVelocity.z = 0;
-				if(relativeVelocity.sqrMagnitude < m_SqrSeparationDist) {
-					Vector3 force = relativeVelocity;
+			if(relativePosition.z > 0 && relativePosition.z < m_MainVelocity) {
+				relativePosition.z = 0;
+				if(relativePosition.sqrMagnitude < m_SqrSeparationDist) {
+					Vector3 force = relativePosition;
 					force = leader.transform.localToWorldMatrix * force;
 					force = force.normalized * m_MainVelocity;
 					SetForce(force);
@@ -967,10 +964,10 @@ public class Steering : MonoBehaviour {
 			Vector3 direction = closestLeader.transform.position - closestLeader.transform.forward * Mathf.Sqrt(m_SqrSeparationDist);
 			direction -= transform.position;
 			
-			float realDirection = direction.magnitude;
-			float desiredSpeed1 = m_MainVelocity * (realDirection * realDirection / m_SqrAnticipationDist);
+			float distance = direction.magnitude;
+			float desiredSpeed1 = m_MainVelocity * (distance * distance / m_SqrAnticipationDist);
 			float desiredSpeed2 = Mathf.Min(desiredSpeed1, m_MainVelocity);
-			Vector3 desiredVelocity = (desiredSpeed2 / realDirection) * direction;
+			Vector3 desiredVelocity = (desiredSpeed2 / distance) * direction;
 			
 			desiredVelocity -= rigidbody.velocity;
 			
@@ -981,12 +978,12 @@ public class Steering : MonoBehaviour {
 	private void LeaderFollowing() {
 		bool bNoLeaderBehind = true;
 		
-		Vector3 relativeVelocity = m_MovingTarget.transform.worldToLocalMatrix.MultiplyPoint3x4(transform.position);
+		Vector3 relativePosition = m_MovingTarget.transform.worldToLocalMatrix.MultiplyPoint3x4(transform.position);
 		
-		if(relativeVelocity.z > 0 && relativeVelocity.z < m_MainVelocity) {
-			relativeVelocity.z = 0;
-			if(relativeVelocity.sqrMagnitude < m_SqrSeparationDist) {
-				Vector3 force = relativeVelocity;
+		if(relativePosition.z > 0 && relativePosition.z < m_MainVelocity) {
+			relativePosition.z = 0;
+			if(relativePosition.sqrMagnitude < m_SqrSeparationDist) {
+				Vector3 force = relativePosition;
 				force = m_MovingTarget.transform.localToWorldMatrix * force;
 				force = force.normalized * m_MainVelocity;
 				SetForce(force);
@@ -999,8 +996,8 @@ public class Steering : MonoBehaviour {
 			Vector3 direction = m_MovingTarget.transform.position - m_MovingTarget.transform.forward * Mathf.Sqrt(m_SqrSeparationDist);
 			direction -= transform.position;
 			
-			float realDirection = direction.magnitude;
-			float desiredSpeed1 = m_MainVelocity * (realDirection * realDirection / m_SqrAnticipationDist);
+			float distance = direction.magnitude;
+			float desiredSpeed1 = m_MainVelocity * (distance * distance / m_SqrAnticipationDist);
 
 			// Unlike the other leader-following variants, this speed is not capped at
 			// m_MainVelocity, so a distant follower is limited only by the SetForce clamp.
@@ -1025,13 +1022,13 @@ public class Steering : MonoBehaviour {
 			if(script != null) {
 				bool bNoLeaderBehind = true;
 				
-				Vector3 relativeVelocity = transform.worldToLocalMatrix.MultiplyPoint3x4(elem.transform.position);
+				Vector3 relativePosition = transform.worldToLocalMatrix.MultiplyPoint3x4(elem.transform.position);
 
 				// Behind the targte or too close -> forces from behind
-				if(relativeVelocity.z > 0 && relativeVelocity.z < m_MainVelocity * m_AnticipationTime) {
-					relativeVelocity.z = 0;
-					if(relativeVelocity.sqrMagnitude < m_SqrSeparationDist) {
-						Vector3 force = relativeVelocity;
+				if(relativePosition.z > 0 && relativePosition.z < m_MainVelocity * m_AnticipationTime) {
+					relativePosition.z = 0;
+					if(relativePosition.sqrMagnitude < m_SqrSeparationDist) {
+						Vector3 force = relativePosition;
 						force = transform.localToWorldMatrix * force;
 						force = force.normalized * m_MainVelocity;
 						script.SetForce(force);
@@ -1043,10 +1040,10 @@ public class Steering : MonoBehaviour {
 				if(bNoLeaderBehind) {
 					Vector3 direction = position - elem.transform.position;
 					
-					float realDirection = direction.magnitude;
-					float desiredSpeed1 = script.m_MainVelocity * (realDirection * realDirection / m_SqrAnticipationDist);
+					float distance = direction.magnitude;
+					float desiredSpeed1 = script.m_MainVelocity * (distance * distance / m_SqrAnticipationDist);
 					float desiredSpeed2 = Mathf.Min(desiredSpeed1, script.m_MainVelocity);
-					Vector3 desiredVelocity = (desiredSpeed2 / realDirection) * direction;
+					Vector3 desiredVelocity = (desiredSpeed2 / distance) * direction;
 					
 					desiredVelocity -= elem.rigidbody.velocity;
 					
