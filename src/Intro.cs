@@ -91,8 +91,8 @@ public class Intro : MonoBehaviour {
 				}
 			}
 			if (time > 10 && time < 15) {
-				Vector3 Foucused = new Vector3(350, 75, 950);
-				Vector3 t = Foucused - CinematicCam.transform.position;
+				Vector3 Focus = new Vector3(350, 75, 950);
+				Vector3 t = Focus - CinematicCam.transform.position;
 				float distance = t.magnitude;
 				// Speed scales with the squared distance to the focus point, capped at 90; at
 				// distance 100 it is already 90.
@@ -100,15 +100,15 @@ public class Intro : MonoBehaviour {
 				float rotamount = Mathf.Min(rotationspeed, 90);
 				// Step of length rotamount toward the focus point; a camera sitting exactly on it
 				// would divide by zero.
-				Vector3 tmp = rotamount / distance * t;
+				Vector3 step = rotamount / distance * t;
 				Vector3 Destination = new Vector3(510, 75, 1130);
 				t = Destination - CinematicCam.transform.position;
-				Vector3 tmp2 = t.normalized;
+				Vector3 toDestination = t.normalized;
 				// Heading blends toward the destination at a growing weight of (time - 10) / 15,
 				// reaching one third by 15 seconds.
-				Vector3 tmp3 = Vector3.Lerp(CinematicCam.transform.forward, tmp2, (time - 10) / 15);
-				CinematicCam.transform.LookAt(CinematicCam.transform.position + tmp3);
-				CinematicCam.transform.position += tmp * Time.deltaTime;
+				Vector3 heading = Vector3.Lerp(CinematicCam.transform.forward, toDestination, (time - 10) / 15);
+				CinematicCam.transform.LookAt(CinematicCam.transform.position + heading);
+				CinematicCam.transform.position += step * Time.deltaTime;
 			}
 			if (time > 15 && time < 20) {
 				if (time < 16) {
@@ -117,34 +117,34 @@ public class Intro : MonoBehaviour {
 					Shark1.active = true;
 					Shark2.active = true;
 				}
-				Vector3 Foucused = new Vector3(985, 125, 860);
-				Vector3 t = Foucused - CinematicCam.transform.position;
+				Vector3 Focus = new Vector3(985, 125, 860);
+				Vector3 t = Focus - CinematicCam.transform.position;
 				float distance = t.magnitude;
 				float rotationspeed = 90 * (distance * distance / 10000);
 				float rotamount = Mathf.Min(rotationspeed, 90);
-				Vector3 tmp = rotamount / distance * t;
+				Vector3 step = rotamount / distance * t;
 				Vector3 Destination = new Vector3(1100, 125, 707);
 				t = Destination - CinematicCam.transform.position;
-				Vector3 tmp2 = t.normalized;
-				Vector3 tmp3 = Vector3.Lerp(CinematicCam.transform.forward, tmp2, (time - 15) / 20);
-				CinematicCam.transform.LookAt(CinematicCam.transform.position + tmp3);
+				Vector3 toDestination = t.normalized;
+				Vector3 heading = Vector3.Lerp(CinematicCam.transform.forward, toDestination, (time - 15) / 20);
+				CinematicCam.transform.LookAt(CinematicCam.transform.position + heading);
 				// Covers the distance between the two focus points over the 5 second window, along
 				// the current heading.
-				CinematicCam.transform.position += CinematicCam.transform.forward * (new Vector3(985, 125, 860) - new Vector3(350, 75, 950)).magnitude * (Time.deltaTime / 5);
+				CinematicCam.transform.position += CinematicCam.transform.forward * (Focus - new Vector3(350, 75, 950)).magnitude * (Time.deltaTime / 5);
 			}
 			if (time > 20 && time < 25) {
-				Vector3 Foucused = new Vector3(1100, 125, 707);
-				Vector3 t = Foucused - CinematicCam.transform.position;
+				Vector3 Focus = new Vector3(1100, 125, 707);
+				Vector3 t = Focus - CinematicCam.transform.position;
 				float distance = t.magnitude;
 				float rotationspeed = 90 * (distance * distance / 10000);
 				float rotamount = Mathf.Min(rotationspeed, 90);
-				Vector3 tmp = rotamount / distance * t;
+				Vector3 step = rotamount / distance * t;
 				Vector3 Destination = new Vector3(1118, 94, 643);
 				t = Destination - CinematicCam.transform.position;
-				Vector3 tmp2 = t.normalized;
+				Vector3 toDestination = t.normalized;
 				// Weight reuses time - 15, so it starts at one quarter and ends near one half.
-				Vector3 tmp3 = Vector3.Lerp(CinematicCam.transform.forward, tmp2, (time - 15) / 20);
-				CinematicCam.transform.LookAt(CinematicCam.transform.position + tmp3);
+				Vector3 heading = Vector3.Lerp(CinematicCam.transform.forward, toDestination, (time - 15) / 20);
+				CinematicCam.transform.LookAt(CinematicCam.transform.position + heading);
 				CinematicCam.transform.position += CinematicCam.transform.forward * (new Vector3(1100, 116, 707) - new Vector3(985, 125, 860)).magnitude* (Time.deltaTime / 5);
 			}
 			if (time > 25 && time < 30) {
@@ -177,8 +177,7 @@ public class Intro : MonoBehaviour {
 			// Full screen texture is drawn with the fade alpha, and the GUI color is reset so
 			// later GUI stays opaque.
 			if (alpha != 0) {
-				Color tmpColor = new Color(1f, 1f, 1f, alpha);
-				GUI.color = tmpColor;
+				GUI.color = new Color(1f, 1f, 1f, alpha);
 				GUI.Label(new Rect(0, 0, Screen.width, Screen.height), Blackscreen);
 				GUI.color = Color.white;
 			}
@@ -227,7 +226,6 @@ public class Intro : MonoBehaviour {
 		if (manager != null) {
 			manager.bMenu = false;
 		}
-		Transform[] CloneShark1 = Shark1.GetComponentsInChildren<Transform>();
 		Screen.lockCursor = false;
 	}
 }
