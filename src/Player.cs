@@ -187,15 +187,15 @@ public class Player : MonoBehaviour {
         CurrentRechargeTime = RechargeTime;
 
         // Spawn a harpoon
-        GameObject spawner = Instantiate(HarpoonPrefab) as GameObject;
-        spawner.transform.position = HarpoonSpawn.transform.position;
-        spawner.transform.rotation = HarpoonSpawn.transform.rotation;
+        GameObject harpoon = Instantiate(HarpoonPrefab) as GameObject;
+        harpoon.transform.position = HarpoonSpawn.transform.position;
+        harpoon.transform.rotation = HarpoonSpawn.transform.rotation;
 
         // Hide spawner
         HarpoonSpawn.active = false;
 
         // Remove ownership of harpoon + Fly
-        spawner.GetComponentInChildren<Harpoon>().Launch();
+        harpoon.GetComponentInChildren<Harpoon>().Launch();
 
         // Decrease counter
         NbHarpoon--; 
@@ -222,7 +222,7 @@ public class Player : MonoBehaviour {
         // Same reverse unscope as the Scope button. It does nothing when not scoped.
         if (anim != null)
         {
-            if(bScope && anim != null)
+            if(bScope)
             {
                 anim["unscoping"].speed = -1;
                 anim["unscoping"].time = anim["unscoping"].length;
