@@ -48,10 +48,10 @@ public class MenuState : MonoBehaviour {
 		msg[4] = "INSANE";
 		// Index 0..4 selects the entries of the per-difficulty arrays below; it must stay within
 		// their length of 5.
-		int NofB = GUI.SelectionGrid (r, difficulty, msg, msg.Length);
-		if(NofB != difficulty)
+		int selected = GUI.SelectionGrid (r, difficulty, msg, msg.Length);
+		if(selected != difficulty)
 		{
-			difficulty = NofB;
+			difficulty = selected;
 		}
 		r = new Rect(0,0, 150, Screen.height/16);
 		r.x = (Screen.width-r.width)*7/8;
@@ -118,12 +118,8 @@ public class MenuState : MonoBehaviour {
 				{
 					if (anim.enabled)
 					{
-					
-						if (anim!=null)
-						{
-							animationComponents.Add(anim);
-							anim.enabled = false;
-						}
+						animationComponents.Add(anim);
+						anim.enabled = false;
 					}
 				}
 			}
