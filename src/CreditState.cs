@@ -110,7 +110,7 @@ public class CreditState : MonoBehaviour {
 			rect.y = (Screen.height-rect.height)*17/36;
 			if(GUI.Button(rect,str)) {
 				Application.OpenURL("http://lmartin.example");
-			};
+			}
 			
 			// Web site
 			str = "Emma Girard";

@@ -89,7 +89,7 @@ public class PlayerNeighboorhood : MonoBehaviour
         SphereCollider sphere = gameObject.GetComponentInChildren<SphereCollider>();
         if (sphere == null)
         {
-            sphere = gameObject.AddComponent<SphereCollider>() as SphereCollider;
+            sphere = gameObject.AddComponent<SphereCollider>();
         }
 
         if (sphere != null)
@@ -254,8 +254,6 @@ public class PlayerNeighboorhood : MonoBehaviour
                 // SqrDisparitionDist is a squared distance: 100 units is 10000.
                 if (dir.sqrMagnitude > SqrDisparitionDist)
                 {
-                    dir = fish.transform.position - transform.position;
-
                     if (Vector3.Angle(dir, transform.forward) > Camera.mainCamera.fov * 1.1f)
                     {
                         Destroy(fish);

@@ -106,7 +106,7 @@ public class Quest : MonoBehaviour {
 		{
 			GUI.skin = InGame.skin;
 			Rect r = new Rect(Screen.width/2 - Screen.width/6, Screen.height - 6 - backgroundTexture.height, 
-				(float)(Screen.width/3), (float)backgroundTexture.height);
+				Screen.width/3, backgroundTexture.height);
 			GUI.DrawTexture(r, backgroundTexture);
 			
 			// Angle 0..180 maps to 1..0 after the flip; facing the target fills the gauge, e.g. 90

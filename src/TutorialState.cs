@@ -17,7 +17,7 @@ public class TutorialState : MonoBehaviour {
     {
         GUI.skin = skin;
         Rect rect = new Rect(0, 0, 300, Screen.height / 16);
-        string txt = "Back"; ;
+        string txt = "Back";
         // Button width scales with label length, 20 pixels per character.
         rect.width = txt.Length * 20;
         rect.x = (Screen.width - rect.width) / 2;
