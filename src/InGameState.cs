@@ -138,8 +138,8 @@ public class InGameState : MonoBehaviour {
 			int score = Stats.Score;
 			// Top-right box: x at 13/16 of the width, 2/16 wide, e.g. 1280x720 gives x=1040, y=45,
 			// 160x45.
-			Rect r_ = new Rect(Screen.width*13/16, Screen.height*1/16, Screen.width*2/16, Screen.height/16);
-			GUI.Label(r_, "Score:\n" + score.ToString());
+			Rect r = new Rect(Screen.width*13/16, Screen.height*1/16, Screen.width*2/16, Screen.height/16);
+			GUI.Label(r, "Score:\n" + score.ToString());
 		
 		}
 	}

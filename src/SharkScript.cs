@@ -34,8 +34,8 @@ public class SharkScript : GenericBehaviourScript {
 			GameObject player = GameObject.FindGameObjectWithTag("Player");
 			if (player != null)
 			{
-				Vector3 target = transform.position - player.transform.position;
-				if ((target).sqrMagnitude < 2.5f*AwareZone * AwareZone) {
+				Vector3 fromPlayer = transform.position - player.transform.position;
+				if (fromPlayer.sqrMagnitude < 2.5f*AwareZone * AwareZone) {
 					Target.Clear();
 					Target.Add(player);
 					State = STATE.GOTO;
@@ -100,9 +100,9 @@ public class SharkScript : GenericBehaviourScript {
 				// Life grows by the prey's mass times its x scale, and a blood cloud of the prey's
 				// scale is left at its position.
 				Life += _Target.rigidbody.mass*_Target.transform.localScale.x;
-				GameObject tmp = Instantiate(Resources.Load(PrefabName)) as GameObject;
-				tmp.transform.position = _Target.transform.position;
-				tmp.transform.localScale = _Target.transform.localScale;
+				GameObject cloud = Instantiate(Resources.Load(PrefabName)) as GameObject;
+				cloud.transform.position = _Target.transform.position;
+				cloud.transform.localScale = _Target.transform.localScale;
 				Destroy(_Target);
 				if (BiteAnim != null) {
 					BiteAnim.Play("bite");

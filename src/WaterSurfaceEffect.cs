@@ -28,16 +28,16 @@ public class WaterSurfaceEffect : MonoBehaviour {
 		if(TheTime<0) {
 			foreach(ContactPoint contact in collision.contacts) {
 				// instanciate a particle effect
-				GameObject smoke = Instantiate(Resources.Load(PrefabName)) as GameObject;
+				GameObject ripple = Instantiate(Resources.Load(PrefabName)) as GameObject;
 
 				// adjust position
-				smoke.transform.position = contact.otherCollider.gameObject.transform.position;
+				ripple.transform.position = contact.otherCollider.gameObject.transform.position;
 
 				// lower at surface position
-				smoke.transform.position = new Vector3(smoke.transform.position.x,transform.position.y+0.1f,smoke.transform.position.z);
+				ripple.transform.position = new Vector3(ripple.transform.position.x,transform.position.y+0.1f,ripple.transform.position.z);
 
 				// turn to face normal
-				smoke.transform.LookAt(smoke.transform.position+Vector3.up);
+				ripple.transform.LookAt(ripple.transform.position+Vector3.up);
 			}
 
 			// reset time
